@@ -1,0 +1,16 @@
+using System;
+using System.Data.SqlClient;
+using CommonLib;
+using SecureBlackbox.SSHCommon;
+
+namespace NetworkManagement.Parsing
+{
+    /// <summary>
+    /// One column value of a buffered row, kept as text.
+    /// </summary>
+    public class DataPoint
+    {
+        public String Value { get; set; }
+        public ColumnDef Column { get; set; }
+    }
+}

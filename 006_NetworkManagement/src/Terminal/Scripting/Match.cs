@@ -1,0 +1,104 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace NetworkManagement.Terminal.Scripting
+{
+    /// <summary>
+    /// Extracts one part of a string based on the capture group, if any, or the whole string when no capture groups exist.
+    /// </summary>
+    public class Match : BaseCommand, ICommand
+    {
+        private string regex;
+        private string inputvalue;
+        private int capturegroup;
+
+        public Match(ICommand command, string arguments) : base(command) 
+        {
+            var parts = CommonLib.Extensions.Strings.Split(arguments, ',', "'", "'");
+            if (parts.Length != 2 && parts.Length != 3)
+            {
+                throw new Exception(string.Format("Match error index {0}: Command requires three arguements.", this.GetOuterIndex()));
+            }
+
+            if (parts.Length == 3 && !int.TryParse(parts[2], out capturegroup))
+            {
+                throw new Exception(string.Format("Match error index {0}: Third argument is not an integer.", this.GetOuterIndex()));
+            }
+
+            if (parts.Length != 3)
+            {
+                capturegroup = 0;
+            }
+            
+            regex = parts[1];
+            inputvalue = parts[0];
+
+            // regex and input value must be literals or variables.
+            if (!regex.StartsWith("'") && !regex.StartsWith("@"))
+            {
+                throw new Exception("Parameter 1 of IfMatch must be a literal string or variable.");
+            }
+            else
+            {
+                //regex & inputvalue was a literal so strip the single quotes surrounding them out.
+                if (regex.StartsWith("'") && regex.EndsWith("'"))
+                {
+                    regex = regex.Substring(1, regex.Length - 2);
+                }
+            }
+
+            if (!inputvalue.StartsWith("'") && !inputvalue.StartsWith("@"))
+            {
+                throw new Exception("Parameter 2 of IfMatch must be a literal string or variable.");
+            }
+            else
+            {
+                if (inputvalue.StartsWith("'") && inputvalue.EndsWith("'"))
+                {
+                    inputvalue = inputvalue.Substring(1, inputvalue.Length - 2);
+                }
+            }
+
+
+        }
+
+        /// <summary>
+        /// Matches the regular expression to return the given capture group.
+        /// </summary>
+        /// <param name="terminal"></param>
+        /// <returns></returns>
+        public override string Execute(ITerminal terminal)
+        {
+            if (regex.StartsWith("@"))
+            {
+                var c = FindVariable(regex);
+                if (c == null)
+                {
+                    throw new Exception(string.Format("Error at index {0}: Referenced variable {1} which does not exist wihtin the scope of this command.", GetOuterIndex(), regex));
+                }
+                regex = c.Value;
+            }
+
+            if (inputvalue.StartsWith("@"))
+            {
+                var c = FindVariable(inputvalue);
+                if (c == null)
+                {
+                    throw new Exception(string.Format("Error at index {0}: Referenced variable {1} which does not exist wihtin the scope of this command.", GetOuterIndex(), inputvalue));
+                }
+                inputvalue = c.Value;
+            }
+
+            try
+            {
+                Console.WriteLine("{0}(\"{1}\", \"{2}\", {3})", "match", inputvalue, regex, capturegroup);
+                return Regex.Match(inputvalue, regex, RegexOptions.IgnoreCase).Groups[capturegroup].Value;
+            }
+            catch
+            {
+                throw new Exception(string.Format("Match at index {1} contained an invalid regular expression or referenced a capture group that doesn't exist: {0}.", regex, this.GetOuterIndex()));               
+            }
+
+        }
+    }
+}
