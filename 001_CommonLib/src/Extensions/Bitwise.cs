@@ -23,7 +23,8 @@ namespace CommonLib.Extensions
             // Not() inverts valueB in place, so the caller's valueB is changed too, as it is by
             // the padding above.
             var flipped = valueB.Not(); // get the inverted BitArray
-            var borrow = false;
+            // valueA + ~valueB + 1: the first carry in is the +1 of the two's complement.
+            var borrow = true;
             for (int i = 0; i < valueA.Length; ++i)
             {
                 // Bit 0 is the least significant, so the borrow moves upward with i.
@@ -31,13 +32,12 @@ namespace CommonLib.Extensions
                 var hold = valueA[i]&flipped[i];
                 if (borrow)
                 {
+                    hold |= sBit;
                     sBit ^= borrow;
-                    borrow = sBit&hold;
                 }
+                borrow = hold;
                 subtracted.Set(i, sBit);
             }
-            // if we come out of the loop and the last cycle had a borrow, then we have a bad number
-            if (borrow) subtracted[0] = !subtracted[0];
 
             return subtracted;
         }

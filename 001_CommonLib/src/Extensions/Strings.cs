@@ -174,7 +174,7 @@ namespace CommonLib.Extensions
                     var stanza = value.Substring(i).GetStanza(openChar, closeChar, '\\');
                     // An unclosed stanza throws, and the message shows a slice of text starting up
                     // to 10 characters before it.
-                    if (string.IsNullOrEmpty(stanza)) throw new Exception(string.Format("{0} found without closing stanza: {1}", value.Substring(i, 1), value.Substring(Math.Max(0, i - 10), Math.Min(20, value.Length - i + 10))));
+                    if (string.IsNullOrEmpty(stanza)) throw new Exception(string.Format("{0} found without closing stanza: {1}", value.Substring(i, 1), value.Substring(System.Math.Max(0, i - 10), System.Math.Min(20, value.Length - System.Math.Max(0, i - 10)))));
                     current.Append(stanza);
                     // The loop's ++i then steps past the closing character.
                     i += stanza.Length - 1;

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.IO;
+using System.Globalization;
 using Strings = CommonLib.Extensions.Strings;
 
 namespace CommonLib.IO
@@ -11,11 +12,12 @@ namespace CommonLib.IO
     public class CSVQuery
     {
         /// <summary>
-        /// Returns null for every query.
+        /// Runs a query such as "SELECT a, SUM(b) AS total FROM file.csv GROUP BY a ORDER BY total DESC"
+        /// over a CSV file whose first line holds the column names, and returns the result table.
         /// </summary>
         public DataTable ExecuteQuery(String query)
         {
-            return null;
+            return new Query(query).Execute();
         }
 
         protected class Query
@@ -26,6 +28,8 @@ namespace CommonLib.IO
             protected bool IsDistinct;
             protected bool IsGroupBy;
             protected bool IsOrderBy;
+            protected List<Field> OrderByFields = new List<Field>();
+            protected String Path;
 
             /// <summary>
             /// Constructor that takes a query. Builds the query object which will be used to execute against.
@@ -43,11 +47,13 @@ namespace CommonLib.IO
                     throw new Exception("Invalid query");
                 }
 
+                IsDistinct = match.Groups[1].Success;
+
                 //populate the selected fields
                 Fields = Field.ParseFields(match.Groups[2].Value);
 
                 //verify the file to query exists
-                var path = match.Groups[4].Value;
+                var path = match.Groups[4].Value.Trim('"');
                 if (!System.IO.File.Exists(path))
                 {
                     throw new Exception(String.Format("The file '{0}' referenced in the query does not exist.", path));
@@ -55,7 +61,7 @@ namespace CommonLib.IO
                 string tablename = "table";
                 if (match.Groups[6].Success)
                 {
-                    tablename = match.Groups[6].Value;
+                    tablename = match.Groups[6].Value.Trim('"');
                 }
 
                 //looking a group by clause
@@ -102,18 +108,25 @@ namespace CommonLib.IO
                         }
                         // Any clause without DESC sorts ascending; NONE stays only on fields not
                         // listed.
-                        field.OrderBy = (orderbyM.Groups[2].Success && orderbyM.Groups[2].Value.ToLower() == "desc") ? OrderByType.DESC : OrderByType.ASC;
+                        field.OrderBy = (orderbyM.Groups[3].Success && orderbyM.Groups[3].Value.ToLower() == "desc") ? OrderByType.DESC : OrderByType.ASC;
+                        OrderByFields.Add(field);
                     }
 
                     IsOrderBy = true;
                 }
 
                 //read the headers of the csv file
-                var dt = new DataTable(tablename);
+                Path = path;
+                Results = new DataTable(tablename);
                 using (TextReader tr = new StreamReader(path))
                 {
                     //this is the header
                     var csvHeader = tr.ReadLine().Split(',');
+                    foreach (Field field in Fields)
+                    {
+                        field.Bind(csvHeader.Select(x => x.Trim().Trim('"')).ToList());
+                        Results.Columns.Add(field.Alias, field.IsAggregateFunction ? field.Function == FunctionTypes.GROUP_CONCAT ? typeof(string) : field.Function == FunctionTypes.COUNT ? typeof(int) : typeof(decimal) : field.FieldType == FieldTypes.INT ? typeof(int) : typeof(string));
+                    }
                     if (IsGroupBy)
                     {
                         // Every selected field must be either grouped (and not a scalar function)
@@ -126,6 +139,36 @@ namespace CommonLib.IO
                         }
                     }
                 }
+            }
+
+            /// <summary>
+            /// Reads the rows of the file, groups and aggregates them, then applies DISTINCT and ORDER BY.
+            /// </summary>
+            public DataTable Execute()
+            {
+                var rows = File.ReadLines(Path).Skip(1).Where(x => x.Trim().Length > 0)
+                    .Select(x => Strings.Split(x, ',', "\"", "\"").Select(v => v.Trim('"')).ToArray()).ToList();
+
+                if (Fields.Any(x => x.IsAggregateFunction))
+                {
+                    // rows are grouped on the GROUP BY fields; without GROUP BY all rows form one group
+                    var groups = rows.GroupBy(r => String.Join("\0", Fields.Where(f => f.GroupBy).Select(f => f.Value(r))));
+                    foreach (var group in groups)
+                        Results.Rows.Add(Fields.Select(f => f.Aggregate(group.ToList())).ToArray());
+                }
+                else
+                {
+                    foreach (var row in rows)
+                        Results.Rows.Add(Fields.Select(f => f.Value(row)).ToArray());
+                }
+
+                var view = Results.DefaultView;
+                if (IsOrderBy)
+                {
+                    view.Sort = String.Join(", ", OrderByFields.Select(f => String.Format("[{0}] {1}", f.Alias, f.OrderBy)));
+                }
+                var table = view.ToTable(Results.TableName, IsDistinct, Fields.Select(f => f.Alias).ToArray());
+                return table;
             }
 
         }
@@ -236,6 +279,51 @@ namespace CommonLib.IO
                 {
                     throw new Exception(String.Format("Invalid field in select clause: {0}", field));
                 }
+            }
+
+            /// <summary>
+            /// Finds the column of the file that the field reads.
+            /// </summary>
+            public void Bind(List<String> header)
+            {
+                if (FunctionFields != null)
+                {
+                    // CONVERT reads its second argument; COUNT(*) reads no column
+                    foreach (Field f in FunctionFields.Skip(Function == FunctionTypes.CONVERT ? 1 : 0).Where(x => x.Name != "*"))
+                        f.Bind(header);
+                    return;
+                }
+                SourceIndex = header.FindIndex(x => x.ToLower() == Name.ToLower());
+                if (SourceIndex < 0)
+                {
+                    throw new Exception(String.Format("The field '{0}' is not a column of the file.", Name));
+                }
+            }
+
+            /// <summary>
+            /// The value of the field for one row of the file.
+            /// </summary>
+            public object Value(String[] row)
+            {
+                if (IsFunction)
+                    return int.Parse(FunctionFields[1].Value(row).ToString(), CultureInfo.InvariantCulture);
+                return SourceIndex < row.Length ? row[SourceIndex] : "";
+            }
+
+            /// <summary>
+            /// The value of the field for a group of rows: aggregates combine the rows, other fields take the first.
+            /// </summary>
+            public object Aggregate(List<String[]> rows)
+            {
+                if (!IsAggregateFunction)
+                    return Value(rows[0]);
+                if (Function == FunctionTypes.COUNT)
+                    return rows.Count;
+                var values = rows.Select(r => FunctionFields[0].Value(r).ToString());
+                if (Function == FunctionTypes.GROUP_CONCAT)
+                    return String.Join(",", values);
+                var numbers = values.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture));
+                return Function == FunctionTypes.SUM ? numbers.Sum() : numbers.Average();
             }
 
             /// <summary>

@@ -36,7 +36,7 @@ namespace CommonLib.IO
             public long AdvancePosition(long recordSize, long recordsPerSeries)
             {
                 // Wraps to slot 0 once the last slot has been used, overwriting the oldest record.
-                if (CurrentRecord + 1 >= recordsPerSeries)
+                if (CurrentRecord >= recordsPerSeries)
                 {
                     CurrentRecord = 0;
                 }
