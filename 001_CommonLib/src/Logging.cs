@@ -11,7 +11,9 @@ namespace CommonLib
     public enum LogLevel
     {
         DEBUG,
+        VERBOSE,
         INFORMATIONAL,
+        NOTICE,
         WARNING,
         ERROR
     }

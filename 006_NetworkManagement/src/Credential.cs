@@ -15,7 +15,7 @@ namespace NetworkManagement
     [EdmEntityTypeAttribute(NamespaceName="GhostDBModel", Name="Credential")]
     [Serializable()]
     [DataContractAttribute(IsReference=true)]
-    public class Credential : EntityObject
+    public partial class Credential : EntityObject
     {
         #region Factory Method
     

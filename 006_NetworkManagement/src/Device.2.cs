@@ -27,9 +27,6 @@ namespace NetworkManagement
     [KnownType(typeof(MatrixScan))]
     [KnownType(typeof(Path))]
 
-    [EdmEntityType(NamespaceName="GhostDBModel", Name="Device")]
-    [Serializable()]
-    [DataContract(IsReference=true)]
     public partial class Device : EntityObject
     {
         #region Factory Method
@@ -62,11 +59,10 @@ namespace NetworkManagement
         #endregion
         #region Primitive Properties
         /// <summary>
-        /// devID is the entity key; the setter skips the change notifications when the value is
-        /// unchanged, so reassigning the same key on an attached entity does not trip the
-        /// key-change check.
+        /// The entity key is dvcID (Device.cs); the setter skips the change notifications when the
+        /// value is unchanged.
         /// </summary>
-        [EdmScalarProperty(EntityKeyProperty=true, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
         [DataMember()]
         public global::System.Guid devID
         {
@@ -120,7 +116,7 @@ namespace NetworkManagement
         partial void OndevEnclosureIDChanging(global::System.Guid? value);
         partial void OndevEnclosureIDChanged();
         private global::System.String _devName;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devName
         {
@@ -132,9 +128,9 @@ namespace NetworkManagement
             {
                 OndevNameChanging(value);
                 ReportPropertyChanging("devName");
-                // Passing false makes SetValidValue throw on null, matching IsNullable=false on
-                // devName; the factory must therefore be given a non-null name.
-                _devName = StructuralObject.SetValidValue(value, false);
+                // Passing true lets SetValidValue take null, matching IsNullable=true on devName;
+                // devices created through the dvc factory leave it unset.
+                _devName = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devName");
                 OndevNameChanged();
             }
@@ -163,7 +159,7 @@ namespace NetworkManagement
         partial void OndevDescriptionChanging(global::System.String value);
         partial void OndevDescriptionChanged();
         private global::System.String _devDNSName;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devDNSName
         {
@@ -176,7 +172,7 @@ namespace NetworkManagement
                 OndevDNSNameChanging(value);
                 ReportPropertyChanging("devDNSName");
                 // Non-nullable like devName: assigning null throws rather than storing it.
-                _devDNSName = StructuralObject.SetValidValue(value, false);
+                _devDNSName = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devDNSName");
                 OndevDNSNameChanged();
             }
@@ -184,7 +180,7 @@ namespace NetworkManagement
         partial void OndevDNSNameChanging(global::System.String value);
         partial void OndevDNSNameChanged();
         private global::System.String _devIP;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devIP
         {
@@ -198,7 +194,7 @@ namespace NetworkManagement
                 ReportPropertyChanging("devIP");
                 // devIP is kept as a string with no format check here; parsing is left to whoever
                 // reads it.
-                _devIP = StructuralObject.SetValidValue(value, false);
+                _devIP = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devIP");
                 OndevIPChanged();
             }
@@ -206,7 +202,7 @@ namespace NetworkManagement
         partial void OndevIPChanging(global::System.String value);
         partial void OndevIPChanged();
         private global::System.String _devIcon;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devIcon
         {
@@ -219,7 +215,7 @@ namespace NetworkManagement
                 OndevIconChanging(value);
                 ReportPropertyChanging("devIcon");
                 // Non-nullable: a null icon is rejected at assignment.
-                _devIcon = StructuralObject.SetValidValue(value, false);
+                _devIcon = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devIcon");
                 OndevIconChanged();
             }
@@ -247,7 +243,7 @@ namespace NetworkManagement
         partial void OndevSysDescChanging(global::System.String value);
         partial void OndevSysDescChanged();
         private global::System.String _devAssetTag;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devAssetTag
         {
@@ -261,7 +257,7 @@ namespace NetworkManagement
                 ReportPropertyChanging("devAssetTag");
                 // Non-nullable: CreateDevice needs an asset tag, even an empty one, or the setter
                 // throws.
-                _devAssetTag = StructuralObject.SetValidValue(value, false);
+                _devAssetTag = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devAssetTag");
                 OndevAssetTagChanged();
             }
@@ -269,7 +265,7 @@ namespace NetworkManagement
         partial void OndevAssetTagChanging(global::System.String value);
         partial void OndevAssetTagChanged();
         private global::System.String _devManufacturer;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devManufacturer
         {
@@ -282,7 +278,7 @@ namespace NetworkManagement
                 OndevManufacturerChanging(value);
                 ReportPropertyChanging("devManufacturer");
                 // Non-nullable: a null manufacturer throws here.
-                _devManufacturer = StructuralObject.SetValidValue(value, false);
+                _devManufacturer = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devManufacturer");
                 OndevManufacturerChanged();
             }
@@ -397,7 +393,7 @@ namespace NetworkManagement
         partial void OndevLastPingStatusChanging(Nullable<global::System.Boolean> value);
         partial void OndevLastPingStatusChanged();
         private global::System.String _devBootImage;
-        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=false)]
+        [EdmScalarProperty(EntityKeyProperty=false, IsNullable=true)]
         [DataMember()]
         public global::System.String devBootImage
         {
@@ -410,7 +406,7 @@ namespace NetworkManagement
                 OndevBootImageChanging(value);
                 ReportPropertyChanging("devBootImage");
                 // Non-nullable: a null boot image throws here.
-                _devBootImage = StructuralObject.SetValidValue(value, false);
+                _devBootImage = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devBootImage");
                 OndevBootImageChanged();
             }
@@ -806,46 +802,6 @@ namespace NetworkManagement
         [XmlIgnore]
         [SoapIgnore]
         [DataMember()]
-        [EdmRelationshipNavigationProperty("GhostDBModel", "DCC_Device", "DeviceCommandCollection")]
-        public EntityCollection<DeviceCommandCollection> DeviceCommandCollections
-        {
-            get
-            {
-                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<DeviceCommandCollection>("GhostDBModel.DCC_Device", "DeviceCommandCollection");
-            }
-            set
-            {
-                if ((value != null))
-                {
-                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<DeviceCommandCollection>("GhostDBModel.DCC_Device", "DeviceCommandCollection", value);
-                }
-            }
-        }
-        /// <summary>
-        /// The credentials tried on this device; Enclave.UpdateDefaultCredentials adds a row here
-        /// for each global default credential it lacks.
-        /// </summary>
-        [XmlIgnore]
-        [SoapIgnore]
-        [DataMember()]
-        [EdmRelationshipNavigationProperty("GhostDBModel", "DeviceCreds_Device", "DeviceCredential")]
-        public EntityCollection<DeviceCredential> DeviceCredentials
-        {
-            get
-            {
-                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<DeviceCredential>("GhostDBModel.DeviceCreds_Device", "DeviceCredential");
-            }
-            set
-            {
-                if ((value != null))
-                {
-                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<DeviceCredential>("GhostDBModel.DeviceCreds_Device", "DeviceCredential", value);
-                }
-            }
-        }
-        [XmlIgnore]
-        [SoapIgnore]
-        [DataMember()]
         [EdmRelationshipNavigationProperty("GhostDBModel", "Discovery_Device", "Discovery")]
         public EntityCollection<Discovery> Discoveries
         {
@@ -858,24 +814,6 @@ namespace NetworkManagement
                 if ((value != null))
                 {
                     ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Discovery>("GhostDBModel.Discovery_Device", "Discovery", value);
-                }
-            }
-        }
-        [XmlIgnore]
-        [SoapIgnore]
-        [DataMember()]
-        [EdmRelationshipNavigationProperty("GhostDBModel", "Device_DeviceAttributes", "DeviceAttribute")]
-        public EntityCollection<DeviceAttribute> DeviceAttributes
-        {
-            get
-            {
-                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<DeviceAttribute>("GhostDBModel.Device_DeviceAttributes", "DeviceAttribute");
-            }
-            set
-            {
-                if ((value != null))
-                {
-                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<DeviceAttribute>("GhostDBModel.Device_DeviceAttributes", "DeviceAttribute", value);
                 }
             }
         }
@@ -1010,41 +948,24 @@ namespace NetworkManagement
             }
         }
         /// <summary>
-        /// Many enclaves can hold one device through Device_Enclave.
+        /// Many enclaves can hold one device through Device_Enclaves (Device.Enclave keeps
+        /// Device_Enclave, the enclave the device belongs to).
         /// </summary>
         [XmlIgnore]
         [SoapIgnore]
         [DataMember()]
-        [EdmRelationshipNavigationProperty("GhostDBModel", "Device_Enclave", "Enclave")]
+        [EdmRelationshipNavigationProperty("GhostDBModel", "Device_Enclaves", "Enclave")]
         public EntityCollection<Enclave> Enclaves
         {
             get
             {
-                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Enclave>("GhostDBModel.Device_Enclave", "Enclave");
+                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Enclave>("GhostDBModel.Device_Enclaves", "Enclave");
             }
             set
             {
                 if ((value != null))
                 {
-                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Enclave>("GhostDBModel.Device_Enclave", "Enclave", value);
-                }
-            }
-        }
-        [XmlIgnore]
-        [SoapIgnore]
-        [DataMember()]
-        [EdmRelationshipNavigationProperty("GhostDBModel", "Interface_Device", "Interface")]
-        public EntityCollection<Interface> Interfaces
-        {
-            get
-            {
-                return ((IEntityWithRelationships)this).RelationshipManager.GetRelatedCollection<Interface>("GhostDBModel.Interface_Device", "Interface");
-            }
-            set
-            {
-                if ((value != null))
-                {
-                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Interface>("GhostDBModel.Interface_Device", "Interface", value);
+                    ((IEntityWithRelationships)this).RelationshipManager.InitializeRelatedCollection<Enclave>("GhostDBModel.Device_Enclaves", "Enclave", value);
                 }
             }
         }

@@ -13,7 +13,6 @@ using NetworkManagement.Terminal;
 using NetworkManagement.Diagrams;
 using NetworkManagement.SNMP;
 using Microsoft.Win32;
-using SecureBlackbox.SSHCommon;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using NetworkManagement.Model;

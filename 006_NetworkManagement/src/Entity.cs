@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using CommonLib;
 using CommonLib.Extensions;
-using CommonLib.NetworkObjects;
 using NetworkManagement.Parsing;
 
 namespace NetworkManagement
@@ -22,7 +21,7 @@ namespace NetworkManagement
     [EdmEntityTypeAttribute(NamespaceName="GhostDBModel", Name="JobCommand")]
     [Serializable()]
     [DataContractAttribute(IsReference=true)]
-    public class JobCommand : EntityObject
+    public partial class JobCommand : EntityObject
     {
         #region Factory Method
     
@@ -678,7 +677,7 @@ namespace NetworkManagement
                 }
                 catch
                 {
-                    _manager.Log(this, "The regular expression is invalid.", LogLevel.Error);
+                    _manager.Log(this, "The regular expression is invalid.", LogLevel.ERROR);
                 }
             }
         }
@@ -862,18 +861,18 @@ namespace NetworkManagement
                         // which rules run decides what is visible.
                         case "store":
                             if (args.Length == 1) _manager.Repository[args[0]] = PassValue;
-                            else _manager.Log(this, string.Format("The option {0} requires one argument.", match.Groups[1].Value), LogLevel.Warning);
+                            else _manager.Log(this, string.Format("The option {0} requires one argument.", match.Groups[1].Value), LogLevel.WARNING);
                             break;
                         case "retrieve":
                             // Appends the stored value to PassValue rather than replacing it.
                             // WriteValue is left unchanged.
                             if (args.Length == 1) PassValue += _manager.Repository[args[0]];
-                            else _manager.Log(this, string.Format("The option {0} requires one argument.", match.Groups[1].Value), LogLevel.Warning);
+                            else _manager.Log(this, string.Format("The option {0} requires one argument.", match.Groups[1].Value), LogLevel.WARNING);
                             break;
                         case "replace":
                             if (args.Length < 2 || args.Length % 2 != 0)
                             {
-                                _manager.Log(this, string.Format("The option {0} requires at least two arguments and there must always be an even number of arguments.", match.Groups[1].Value), LogLevel.Warning);
+                                _manager.Log(this, string.Format("The option {0} requires at least two arguments and there must always be an even number of arguments.", match.Groups[1].Value), LogLevel.WARNING);
                                 break;
                             }
                             // Arguments are trimmed, so leading or trailing spaces can never be
@@ -888,7 +887,7 @@ namespace NetworkManagement
                         case "regexreplace":
                             if (args.Length < 2 || args.Length%2 != 0)
                             {
-                                _manager.Log(this, string.Format("The option {0} requires at least two arguments and there must always be an even number of arguments.", match.Groups[1].Value), LogLevel.Warning);
+                                _manager.Log(this, string.Format("The option {0} requires at least two arguments and there must always be an even number of arguments.", match.Groups[1].Value), LogLevel.WARNING);
                                 break;
                             }
                             // Each even argument is a case-insensitive pattern and the following
@@ -902,7 +901,7 @@ namespace NetworkManagement
                             }
                             break;
                         default:
-                            _manager.Log(this, string.Format("The option {0} is not valid", match.Groups[1].Value), LogLevel.Warning);
+                            _manager.Log(this, string.Format("The option {0} is not valid", match.Groups[1].Value), LogLevel.WARNING);
                             break;
                     }
                 }

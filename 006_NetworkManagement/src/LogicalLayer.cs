@@ -9,6 +9,14 @@ namespace NetworkManagement
     public partial class JobCommand
     : IDataErrorInfo { public string Error { get { return string.Empty; } } public string this[string columnName] { get { if (columnName == "cmdName") return validateName(); return string.Empty; } } }
 
+    public partial class JobCommand
+    {
+        private string validateName()
+        {
+            return string.IsNullOrWhiteSpace(jcCommand) ? "A command is required." : string.Empty;
+        }
+    }
+
     public partial class Enclave
     {
         /// <summary>
@@ -113,4 +121,17 @@ namespace NetworkManagement
 
     public partial class DeviceCollection
         : IDataErrorInfo { public string Error { get { return string.Empty; } } public string this[string columnName] { get { if (columnName == "dcName") return validateName(); return string.Empty; } } }
+
+    /// <summary>
+    /// A named group of devices.
+    /// </summary>
+    public partial class DeviceCollection
+    {
+        public string dcName { get; set; }
+
+        private string validateName()
+        {
+            return string.IsNullOrWhiteSpace(dcName) ? "A name is required." : string.Empty;
+        }
+    }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommonLib;
-using SecureBlackbox.SSHClient;
 using System.Net.NetworkInformation;
 using System.ServiceModel.Security;
 using NetworkManagement.Parsing;

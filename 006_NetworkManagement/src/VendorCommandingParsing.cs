@@ -4,7 +4,6 @@ using System.Data.Objects.DataClasses;
 using System.Runtime.Serialization;
 using CommonLib;
 using System.Xml.Serialization;
-using SecureBlackbox.SSHClient;
 using System.Text.RegularExpressions;
 
 namespace NetworkManagement

@@ -177,7 +177,7 @@ namespace GhostPluginFramework.WindowsServices
         /// </summary>
         public static void ApplyChanges(ServiceDevice serviceDevice, Device device)
         {
-            device.MonitoringStatus = serviceDevice.Status;
+            device.MonitoringStatus = (NetworkManagement.Model.MonitorStatus)serviceDevice.Status;
 
             foreach (var a in serviceDevice.Attributes)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VisioAutomation;
 using System.Windows;
 
 namespace NetworkManagement.Diagrams

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonLib.Diagrams;
-using CommonLib.Diagrams.Patterns;
 using System.Windows;
 using CommonLib.Math;
 namespace NetworkManagement.Diagrams

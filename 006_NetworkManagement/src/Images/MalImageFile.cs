@@ -1,4 +1,4 @@
-using CommonLib.Security.FileHashLibrary;
+using static CommonLib.Security.FileHashLibrary;
 using System.ComponentModel;
 using System.IO;
 using System.Security.Cryptography;
@@ -18,7 +18,7 @@ namespace NetworkManagement.Images
         {
             this.filename = filename;
             // The status stays UNKNOWN until a lookup assigns it.
-            filetruststatus = HashResult.UNKNOWN;
+            filetruststatus = HashResult.UNKOWN;
         }
 
         public string Filename

@@ -237,13 +237,13 @@ namespace NetworkManagement.Parsing
             if (notExistRows.Count > 0)
             {
                 dbmodel.InsertData(notExistRows, this.schema, this.tablename);
-                manager.Log(String.Format("{0} rows inserted to {1}", notExistRows.Count, tablename), LogLevel.Debug);
+                manager.Log(String.Format("{0} rows inserted to {1}", notExistRows.Count, tablename), LogLevel.DEBUG);
             }
 
             if (existsRows.Count > 0)
             {
                 dbmodel.UpdateData(existsRows, this.schema, this.tablename);
-                manager.Log(String.Format("{0} rows updated to {1}", existsRows.Count, tablename), LogLevel.Debug);
+                manager.Log(String.Format("{0} rows updated to {1}", existsRows.Count, tablename), LogLevel.DEBUG);
             }
 
             {
@@ -255,7 +255,7 @@ namespace NetworkManagement.Parsing
                     if (deleteKeys.Count > 0)
                     {
                         dbmodel.DeleteRows(deleteKeys, this.schema, this.tablename, def.Name);
-                        manager.Log(String.Format("{0} rows deleted to {1}", deleteKeys.Count, tablename), LogLevel.Debug);
+                        manager.Log(String.Format("{0} rows deleted to {1}", deleteKeys.Count, tablename), LogLevel.DEBUG);
                     }
                 }
 

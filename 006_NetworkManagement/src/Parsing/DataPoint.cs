@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 using CommonLib;
-using SecureBlackbox.SSHCommon;
 
 namespace NetworkManagement.Parsing
 {

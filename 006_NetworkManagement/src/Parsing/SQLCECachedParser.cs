@@ -40,7 +40,7 @@ namespace NetworkManagement.Parsing
                     }
                     catch (Exception ex)
                     {
-                        Log(String.Format("Failed to update table {0}: {1}", coll.Tablename, ex.Message), LogLevel.Error);
+                        Log(String.Format("Failed to update table {0}: {1}", coll.Tablename, ex.Message), LogLevel.ERROR);
                     }
                 }
             }
@@ -106,7 +106,7 @@ namespace NetworkManagement.Parsing
                     }
                     catch (Exception ex)
                     {
-                        Log(String.Format("Failed to update table {0}: {1}", coll.Tablename, ex.Message), LogLevel.Error);
+                        Log(String.Format("Failed to update table {0}: {1}", coll.Tablename, ex.Message), LogLevel.ERROR);
                     }
                 }
 
@@ -114,7 +114,7 @@ namespace NetworkManagement.Parsing
             }
             catch (Exception ex)
             {
-                Log(String.Format("Failed to finalize database: {0}", ex.Message), LogLevel.Error);
+                Log(String.Format("Failed to finalize database: {0}", ex.Message), LogLevel.ERROR);
             }
         }
 

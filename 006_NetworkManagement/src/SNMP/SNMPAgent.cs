@@ -71,7 +71,7 @@ namespace NetworkManagement.SNMP
                 }
             }
 
-            IPAddress ipadd;
+            System.Net.IPAddress ipadd;
             // Host names are not resolved here: a device whose address field holds a name fails
             // this parse and throws.
             bool worked = System.Net.IPAddress.TryParse(device.dvcIPAddress, out ipadd);
@@ -112,7 +112,7 @@ namespace NetworkManagement.SNMP
                     IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
 
                     // discovery request must be sent to get the engine id
-                    Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetBulkRequestPdu);
+                    Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetBulkRequestPdu);
                     // The report carries the engine ID, boots and time needed to build the
                     // authenticated v3 message; without it the agent rejects the request.
                     ReportMessage report = discovery.GetResponse(Timeout, e);
@@ -335,7 +335,7 @@ namespace NetworkManagement.SNMP
                 }
             }
 
-            IPAddress ipadd;
+            System.Net.IPAddress ipadd;
             bool worked = System.Net.IPAddress.TryParse(device.dvcIPAddress, out ipadd);
 
             if (!worked)
@@ -381,7 +381,7 @@ namespace NetworkManagement.SNMP
                     IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
 
                     // discovery request must be sent to get the engine id
-                    Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetRequestPdu);
+                    Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetRequestPdu);
                     // Discovery is sent with a Get PDU type here, unlike the GetBulk type used for
                     // walks.
                     ReportMessage report = discovery.GetResponse(Timeout, e);

@@ -1,10 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Security.Cryptography;
-using SBUtils;
-using SBClient;
-using SBCrypto;
-using SBMD;
 
 namespace NetworkManagement.Services
 {

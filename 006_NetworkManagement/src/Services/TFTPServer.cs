@@ -68,7 +68,7 @@ namespace NetworkManagement.Services
             }
 
             rootdir = new DirectoryInfo(rootfolder);
-            loggingLevel = LoggingLevel.Normal;
+            loggingLevel = LoggingLevel.NORMAL;
             sessions = new System.Collections.Generic.Dictionary<string, TFTPSession>();
         }
 
@@ -84,7 +84,7 @@ namespace NetworkManagement.Services
         // Start / Stop functionality
         public void Start()
         {
-            Log("Start", "", LogLevel.Debug);
+            Log("Start", "", LogLevel.DEBUG);
 
             m_Done = false;
             m_Server = new UdpClient(m_ListenPort);
@@ -94,7 +94,7 @@ namespace NetworkManagement.Services
 
         public void Stop()
         {
-            Log("Stop", "", LogLevel.Debug);
+            Log("Stop", "", LogLevel.DEBUG);
 
             m_Done = true;
             try
@@ -112,7 +112,7 @@ namespace NetworkManagement.Services
             }
             catch (Exception err)
             {
-                Log("Stop", err.Message, LogLevel.Error);
+                Log("Stop", err.Message, LogLevel.ERROR);
             }
         }
 
@@ -121,7 +121,7 @@ namespace NetworkManagement.Services
         /// </summary>
         public void Listener()
         {
-            Log("Listener", "", LogLevel.Debug);
+            Log("Listener", "", LogLevel.DEBUG);
 
             // Listen until done
             while (!m_Done)
@@ -135,7 +135,7 @@ namespace NetworkManagement.Services
                     // Get opcode
                     TFTPOpcodes opcode = (TFTPOpcodes)(Int16)(((Int16)recvBytes[0]) * 256 + ((Int16)recvBytes[1]));
                     
-                    Log("Listener", opcode.ToString() + " from " + sourceEndpoint.ToString(),LogLevel.Debug);
+                    Log("Listener", opcode.ToString() + " from " + sourceEndpoint.ToString(),LogLevel.DEBUG);
 
                     // Service request and spawn handler thread
                     switch (opcode)
@@ -163,13 +163,13 @@ namespace NetworkManagement.Services
 
                         default: 
                             // NOT YET SUPPORTED, DROP
-                            Log("Listener", "Unsupported Opcode", LogLevel.Debug);
+                            Log("Listener", "Unsupported Opcode", LogLevel.DEBUG);
                             break;
                     }
                 }
                 catch (System.Exception err)
                 {
-                    Log("Listener", err.Message, LogLevel.Error);
+                    Log("Listener", err.Message, LogLevel.ERROR);
                 }
             }
         }
@@ -220,7 +220,7 @@ namespace NetworkManagement.Services
 
             if (session.EndOfFile == true)
             {
-                Log("AckRecieved", string.Format("File read complete for client {0}, closing session.", ipaddress),LogLevel.Debug);
+                Log("AckRecieved", string.Format("File read complete for client {0}, closing session.", ipaddress),LogLevel.DEBUG);
                 this.sessions.Remove(ipaddress);
                 session.Close();
                 return;
@@ -253,14 +253,14 @@ namespace NetworkManagement.Services
         /// <param name="methodname">The method the log message originates from.</param>
         /// <param name="message">The text of the log message.</param>
         /// <param name="level">Level of logging.</param>
-        private void Log(string methodname, string message = "", LogLevel level = LogLevel.Debug)
+        private void Log(string methodname, string message = "", LogLevel level = LogLevel.DEBUG)
         {
             System.Console.WriteLine("{0}: {2} : {1}", methodname, message, level.ToString());
 
             // raise event
             if (this.LogOccured != null)
             {
-                if (level > LogLevel.Debug || this.LoggingLevel == LoggingLevel.Debug)
+                if (level > LogLevel.DEBUG || this.LoggingLevel == LoggingLevel.VERBOSE)
                 {
                     Log log = new Log(){logID = Guid.NewGuid(), logDateTime = System.DateTime.Now, logLevel = level.ToString(), logMessage = string.Format("NetworkManagement.Services.TFTPServer {0}: {1}",methodname,message)};
                     this.LogOccured(log);
@@ -270,7 +270,7 @@ namespace NetworkManagement.Services
 
         private void DoError(byte[] data, IPEndPoint endpoint)
         {
-            Log("DoError", "", LogLevel.Debug);
+            Log("DoError", "", LogLevel.DEBUG);
 
             System.Text.Encoding enc = System.Text.Encoding.ASCII;
             char[] nulls = "\0".ToCharArray();
@@ -288,13 +288,13 @@ namespace NetworkManagement.Services
             }
 
             // log the error
-            Log("DoError", "Error-" + errcode.ToString() + ":" + msg, LogLevel.Warning);
+            Log("DoError", "Error-" + errcode.ToString() + ":" + msg, LogLevel.WARNING);
         }
 
         private void DoWriteRequest(byte[] data, IPEndPoint endpoint)
         {
             // write request to the server
-            Log("Read Request", "", LogLevel.Debug);
+            Log("Read Request", "", LogLevel.DEBUG);
 
             System.Text.Encoding enc = System.Text.Encoding.ASCII;
 
@@ -313,7 +313,7 @@ namespace NetworkManagement.Services
                 throw new System.Exception("Invalid data transfer mode.");
             }
 
-            Log("DoWriteRequest", "filename:" + filename + " mode:" + mode.ToString(), LogLevel.Debug);
+            Log("DoWriteRequest", "filename:" + filename + " mode:" + mode.ToString(), LogLevel.DEBUG);
 
             // attempt to create a new session
             string ipaddress = endpoint.Address.ToString();
@@ -334,7 +334,7 @@ namespace NetworkManagement.Services
             try
             {
                 // read request from client
-                Log("DoReadRequest", "", LogLevel.Debug);
+                Log("DoReadRequest", "", LogLevel.DEBUG);
 
                 System.Text.Encoding enc = System.Text.Encoding.ASCII;
 
@@ -353,14 +353,14 @@ namespace NetworkManagement.Services
                     throw new System.Exception("Invalid data transfer mode.");
                 }
 
-                Log("DoReadRequest", "filename:" + filename + " mode:" + mode.ToString(), LogLevel.Debug);
+                Log("DoReadRequest", "filename:" + filename + " mode:" + mode.ToString(), LogLevel.DEBUG);
 
                 // attempt to create a new session
                 string ipaddress = endpoint.Address.ToString();
                 TFTPSession session = null;
                 if (this.sessions.ContainsKey(ipaddress) == true)
                 {
-                    this.Log("DoReadRequest", "Duplicate read request, attempting to resend first packet", LogLevel.Debug);
+                    this.Log("DoReadRequest", "Duplicate read request, attempting to resend first packet", LogLevel.DEBUG);
                     session = this.sessions[ipaddress];
                 }
                 else
@@ -391,8 +391,8 @@ namespace NetworkManagement.Services
         /// <returns>The full path of the file inside the root folder.</returns>
         private string GetPathInRoot(string filename)
         {
-            string root = this.rootdir.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            string fullpath = Path.GetFullPath(root + filename);
+            string root = this.rootdir.FullName.TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
+            string fullpath = System.IO.Path.GetFullPath(root + filename);
 
             if (!fullpath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
             {
@@ -411,7 +411,7 @@ namespace NetworkManagement.Services
         private void SendError(IPEndPoint endpoint, TFTPErrorCodes code, String message)
         {
             // send error to the client
-            this.Log("SendError",message,LogLevel.Error);
+            this.Log("SendError",message,LogLevel.ERROR);
 
             // construct error packet
             byte[] buffer = new byte[5 + Math.Min(512,message.Length)];
@@ -454,7 +454,7 @@ namespace NetworkManagement.Services
         /// <param name="BlockNumber">Block number to send.</param>
         private void SendStream(IPEndPoint endpoint, int BlockNumber)
         {
-            Log("SendStream","" ,LogLevel.Debug);
+            Log("SendStream","" ,LogLevel.DEBUG);
 
             // Seek the correct position in the stream
             // Block * 512 is the position in the stream to seek to
@@ -472,23 +472,23 @@ namespace NetworkManagement.Services
             m_LastBlockLength += 4; // Add 4 to account for OpCode and block 
                                                  // bytes
 
-            Log("SendStream","Sending " + m_LastBlockLength.ToString() + " bytes.", LogLevel.Debug);
+            Log("SendStream","Sending " + m_LastBlockLength.ToString() + " bytes.", LogLevel.DEBUG);
 
             // Send
             int result = m_Server.Send(buffer, m_LastBlockLength, endpoint);
             if (result <= 0)
             {
-                Log("SendStream","Error in send : " + result, LogLevel.Warning);
+                Log("SendStream","Error in send : " + result, LogLevel.WARNING);
             }
 
             // Last datagram?
             if (m_LastBlockLength == 4)
             {
                 // Done sending, so close and reset
-                Log("SendStream", "All done, closing stream...", LogLevel.Debug);
+                Log("SendStream", "All done, closing stream...", LogLevel.DEBUG);
                 m_ReadStreamReader.Close();
                 m_CurrentReadStream = null;
-                Log("SendStream", "OK.", LogLevel.Debug);
+                Log("SendStream", "OK.", LogLevel.DEBUG);
                 
                 // Raise event
                 try
@@ -500,7 +500,7 @@ namespace NetworkManagement.Services
                 }
                 catch (Exception err)
                 {
-                    Log("SendStream", err.Message, LogLevel.Error);
+                    Log("SendStream", err.Message, LogLevel.ERROR);
                 }
             }
             else
@@ -515,7 +515,7 @@ namespace NetworkManagement.Services
                 }
                 catch (Exception err)
                 {
-                    Log("SendStream", err.ToString(), LogLevel.Debug);
+                    Log("SendStream", err.ToString(), LogLevel.DEBUG);
                 }	
             }
         }

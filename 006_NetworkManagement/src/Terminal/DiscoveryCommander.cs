@@ -279,7 +279,7 @@ namespace NetworkManagement.Terminal
             {
                 outputFolder = runningJob.jobOutputFolder;
                 // Are we dealing with a relative folder path? The default output path is the app data
-                if (!Path.IsPathRooted(outputFolder))
+                if (!System.IO.Path.IsPathRooted(outputFolder))
                 {
                     // A relative output folder is resolved under the data location.
                     outputFolder = string.Format(@"{0}\{1}",dataLocation , outputFolder);
@@ -1149,7 +1149,7 @@ namespace NetworkManagement.Terminal
                     filename = d.dvcIPAddress.Replace('.', '_');
                 else
                     filename = d.dvcHostname;
-                foreach (char c in Path.GetInvalidFileNameChars())
+                foreach (char c in System.IO.Path.GetInvalidFileNameChars())
                 {
                     filename = filename.Replace(c, '_');
                 }

@@ -140,7 +140,7 @@ namespace NetworkManagement.Terminal
                     TerminalStatus status = currentdevice.GetPrompt(terminalCommander.Commanding, terminalCommander.Vendors, response);
 
                     //MORE handled by recieving next block.
-                    if (status != TerminalStatus.Okay)
+                    if (status != TerminalStatus.UNKOWN)
                     {
                         Status = status;
                         timeout = 1000;

@@ -40,7 +40,7 @@ namespace NetworkManagement.Terminal
 
                 // Port 23 is the standard Telnet port. dvcIPAddress must be a literal IP address,
                 // since IPAddress.Parse does no name lookup and throws on a host name.
-                EndPoint end = new IPEndPoint(IPAddress.Parse(device.dvcIPAddress), 23);
+                EndPoint end = new IPEndPoint(System.Net.IPAddress.Parse(device.dvcIPAddress), 23);
                 socketConnection = new Socket(end.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 socketConnection.SendTimeout = this.Timeout;
                 socketConnection.ReceiveTimeout = this.Timeout;
