@@ -227,7 +227,7 @@ namespace FTPServerOpen
                 _listener.Start();
                 _activeConnections = new List<ClientConnection>();
                 _listener.BeginAcceptTcpClient(HandleAcceptTcpClient, _listener);
-                Status = ServiceStatus.Started;
+                Status = ServiceStatus.Running;
             }
             catch (Exception ex)
             {
@@ -322,7 +322,7 @@ namespace FTPServerOpen
 
         public void Log(Exception ex)
         {
-            this.host.Log("FTP Server", ex.Message, LogLevel.Error);
+            this.host.Log("FTP Server", ex.Message, LogLevel.ERROR);
         }
         public bool IsVerboseLogging
         {

@@ -219,7 +219,7 @@ namespace Ghost.Plugins.Services
             }
             catch (Exception e)
             {
-                Host.Log(Name, e.Message, LogLevel.Error);
+                Host.Log(Name, e.Message, LogLevel.ERROR);
             }
         }
 
@@ -237,7 +237,7 @@ namespace Ghost.Plugins.Services
             }
             catch (Exception e)
             {
-                Host.Log(Name, e.Message, LogLevel.Error);
+                Host.Log(Name, e.Message, LogLevel.ERROR);
             }
         }
 
@@ -291,7 +291,7 @@ namespace Ghost.Plugins.Services
             }
             catch (Exception e)
             {
-                Host.Log(Name, e.Message, LogLevel.Error);
+                Host.Log(Name, e.Message, LogLevel.ERROR);
             }
         }
 
@@ -388,18 +388,18 @@ namespace Ghost.Plugins.Services
 
                             // With Repeat at zero no ping is sent, reply stays null and the device
                             // counts as down, logged as unknown.
-                            if (!pingStatus && current != MonitorStatus.Down)
+                            if (!pingStatus && current != MonitorStatus.DOWN)
                             {
-                                md.Device.Status = MonitorStatus.Down;
+                                md.Device.Status = MonitorStatus.DOWN;
                                 Host.Log(Name,
                                             String.Format("Device is down: {0}", reply != null ? reply.Status.ToString() : "Unkown"),
-                                            LogLevel.Information, md.ID);
+                                            LogLevel.INFORMATIONAL, md.ID);
                                 Host.UpdateDevice(md.Device);
                             }
-                            else if (pingStatus && current != MonitorStatus.Up)
+                            else if (pingStatus && current != MonitorStatus.UP)
                             {
-                                md.Device.Status = MonitorStatus.Up;
-                                Host.Log(Name, "Device is up", LogLevel.Information, md.ID);
+                                md.Device.Status = MonitorStatus.UP;
+                                Host.Log(Name, "Device is up", LogLevel.INFORMATIONAL, md.ID);
                                 Host.UpdateDevice(md.Device);
                             }
                         }
@@ -422,7 +422,7 @@ namespace Ghost.Plugins.Services
                 // status remains.
                 foreach (var md in monitoringDevices.ToList())
                 {
-                    md.Device.Status = MonitorStatus.Unknown;
+                    md.Device.Status = MonitorStatus.NOTMONITORING;
                     Host.UpdateDevice(md.Device);
                 }
 
@@ -433,7 +433,7 @@ namespace Ghost.Plugins.Services
                 // Any error in the loop stops the service and only logs, since nothing on this
                 // thread could catch a rethrow.
                 Status = ServiceStatus.Stopped;
-                Host.Log(Name, e.Message, LogLevel.Error);
+                Host.Log(Name, e.Message, LogLevel.ERROR);
             }
         }
         #region Public Properties 

@@ -15,7 +15,7 @@ namespace GhostPluginFramework
         string DataLocation { get; set; }
         Version AppVersion { get; set; }
         bool Register(IServicePlugin plugin);
-        void Log(string plugInName, string message, LogLevel level, Guid? deviceID = null);
+        void Log(string plugInName, string message, LogLevel level = LogLevel.INFORMATIONAL, Guid? deviceID = null);
         void NotifyUser(string message, LogLevel level);
         void OpenHelp(string HelpTitle);
         bool UpdateDevice(ServiceDevice device);

@@ -323,7 +323,7 @@ namespace SyslogPlugin
             }
             catch (Exception ex)
             {
-                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.Error);
+                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.ERROR);
             }
         }
 
@@ -349,13 +349,13 @@ namespace SyslogPlugin
             }
             catch (Exception ex)
             {
-                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.Error);
+                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.ERROR);
             }
         }
 
         private void Log(Exception ex, bool showUser)
         {
-            Host.Log(Name, ex.Message, GhostPluginFramework.LogLevel.Error);
+            Host.Log(Name, ex.Message, GhostPluginFramework.LogLevel.ERROR);
             if (showUser)
             {
                 System.Windows.MessageBox.Show(ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
@@ -467,7 +467,7 @@ namespace SyslogPlugin
             }
             catch (Exception ex)
             {
-                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.Error);
+                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.ERROR);
             }
             finally
             {
@@ -559,7 +559,7 @@ namespace SyslogPlugin
                                 }
                                 else
                                 {
-                                    Host.NotifyUser("Syslog memory cache exceeded. Service has been stopped.", GhostPluginFramework.LogLevel.Error);
+                                    Host.NotifyUser("Syslog memory cache exceeded. Service has been stopped.", GhostPluginFramework.LogLevel.ERROR);
                                     Status = GhostPluginFramework.ServiceStatus.Stopped;
                                 }
 
@@ -586,7 +586,7 @@ namespace SyslogPlugin
                         }
                         catch (Exception exc)
                         {
-                            Host.Log("Syslog Server", string.Format("Invalid syslog message recieved from {2}: '{0}': {1}", syslog, exc.Message, remoteEP.Address.ToString()), GhostPluginFramework.LogLevel.Error);
+                            Host.Log("Syslog Server", string.Format("Invalid syslog message recieved from {2}: '{0}': {1}", syslog, exc.Message, remoteEP.Address.ToString()), GhostPluginFramework.LogLevel.ERROR);
                         }
                     }
                 }
@@ -598,7 +598,7 @@ namespace SyslogPlugin
             catch (Exception ex)
             {
                 Status = GhostPluginFramework.ServiceStatus.Stopped;
-                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.Error);
+                Host.Log("Syslog Server", ex.Message, GhostPluginFramework.LogLevel.ERROR);
             }
 
         }
