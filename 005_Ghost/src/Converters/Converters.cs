@@ -7,7 +7,6 @@ using Ghost.DataModels;
 using System.Reflection;
 using System.Resources;
 using System.Globalization;
-using Ghost.Managers;
 
 namespace Ghost.Converters
 {

@@ -5,9 +5,6 @@ using System.Linq;
 using NetworkManagement;
 using NetworkManagement.Model;
 
-using CommonLib.MicrosoftUtilities;
-using CommonLib.Browsers;
-using Microsoft.Reporting.WinForms;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;

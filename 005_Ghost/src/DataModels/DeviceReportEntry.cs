@@ -1,5 +1,4 @@
 using NetworkManagement;
-using NetworkManagement.Extensions;
 using System;
 using System.Data;
 using System.Linq;

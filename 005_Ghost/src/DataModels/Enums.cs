@@ -11,7 +11,7 @@ namespace Ghost.DataModels
 		PROFESSIONAL,
 		ENTERPRISE
 	}
-	enum Features
+	public enum Features
 	{
 		NEWACTIVITY,
 		EDITACTIVITY,

@@ -52,7 +52,7 @@ namespace Ghost.DataModels
 			set { children = value; propertyChanged("Children"); }
 		}
 
-		public ParsingWrapper(JobParsing parsing, ParsingWrapper parent)
+		public ParsingWrapper(JobParsing parsing, ParsingWrapper parent = null)
 		{
 			// Store Parent and Parsing object
 			this.parent = parent;

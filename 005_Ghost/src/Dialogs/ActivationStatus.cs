@@ -1,9 +1,5 @@
 using System.Net.NetworkInformation;
 using System.Windows;
-using CommonLib.Enums;
-using CommonLib.Message;
-using CommonLib.Models;
-using Ghost.Helpers;
 using NetworkManagement;
 using System.Management;
 

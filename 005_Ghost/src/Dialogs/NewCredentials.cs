@@ -100,7 +100,7 @@ namespace Ghost.Dialogs
                 selectedCredential.CredentialType = selectedCredType; // Because we must bind to IDictionary, so we must set the object here.
 
                 CredentialUse use = selectedCredential.CredentialType.GetCredentialTypeEnum();
-                if (use == CredentialUse.SSH_and_Telnet && string.IsNullOrEmpty(selectedCredential.crdUsername)) // SSH and Telnet requires a username
+                if (use == CredentialUse.AAA && string.IsNullOrEmpty(selectedCredential.crdUsername)) // SSH and Telnet requires a username
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1007"));
 
                 // Only equality is checked; two empty boxes pass.

@@ -17,14 +17,6 @@ namespace Ghost.Dialogs
 
 
 
-    [Serializable()]
-    public class ActivationStatus
-    {
-        public bool success { get; set; }
-        public string status { get; set; }
-        public string activationCode { get; set; }
-    }
-
     /// <summary>
     /// Represents an activation process to notify of the need to register the product.
     /// </summary>

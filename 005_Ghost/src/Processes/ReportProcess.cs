@@ -1,11 +1,9 @@
 using CommonLib;
 using CommonLib.Multithreading;
 using Ghost.DataModels;
-using Ghost.Helpers;
 using Ghost.Languages;
 using Ghost.ViewModels;
 using NetworkManagement;
-using NetworkManagement.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,7 +6,6 @@ using CommonLib.ViewModels;
 using System.Collections.ObjectModel;
 using NetworkManagement;
 using NetworkManagement.Parsing;
-using DormeZoDBclasses;
 using System.Data;
 using System.Text.RegularExpressions;
 using MessageBox = System.Windows.MessageBox;

@@ -4,11 +4,9 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using CommonLib;
-using CommonLib.Windows.Controls;
 using Ghost.DataModels;
 using Ghost.Dialogs;
 using Ghost.Processes;
-using Ghost.Interfaces;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using Microsoft.Win32;
@@ -17,7 +15,6 @@ using Reporting.OpenXML;
 using GhostPluginFramework;
 using Ghost.Compliance;
 using Ghost.Views;
-using Ghost.Dialogs.SelectAll;
 
 namespace Ghost.ViewModels
 {

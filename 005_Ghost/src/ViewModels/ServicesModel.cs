@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using CommonLib;
-using CommonLib.Controls;
-using CommonLib.Services;
 using System.Linq;
 using GhostPluginFramework;
 using GhostPluginFramework.WindowsServices;
@@ -122,7 +120,7 @@ namespace Ghost.ViewModels
                 if (this.mainmodel.SelectedService == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1043"));
 
-                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Starting Service", GhostPluginFramework.LogLevel.INFO);
+                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Starting Service", GhostPluginFramework.LogLevel.INFORMATIONAL);
                 this.mainmodel.SelectedService.Start();
 
                 // The running flag is stored on the network's service record so LoadServicePlugIns
@@ -139,7 +137,7 @@ namespace Ghost.ViewModels
                 }
 
                 // Plugins that are idle count as running in this total.
-                this.StatusMessage = string.Format("{0} Running", this.mainmodel.Services.Count(x => x.Status == ServiceStatus.Running || x.Status == ServiceStatus.Idle));
+                this.StatusMessage = string.Format("{0} Running", this.mainmodel.Services.Count(x => x.Status == ServiceStatus.Running));
             }
             catch (Exception ex)
             {
@@ -157,7 +155,7 @@ namespace Ghost.ViewModels
                 if (this.mainmodel.SelectedService == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1043"));
 
-                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Stopping Service", GhostPluginFramework.LogLevel.INFO);
+                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Stopping Service", GhostPluginFramework.LogLevel.INFORMATIONAL);
                 this.mainmodel.SelectedService.Stop();
 
                 var service =
@@ -189,7 +187,7 @@ namespace Ghost.ViewModels
                 if (mainmodel.SelectedService == null || this.mainmodel.SelectedNetwork == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1043"));
 
-                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Reloading Service", GhostPluginFramework.LogLevel.INFO);
+                this.mainmodel.Log(this.mainmodel.SelectedService.Name, "Reloading Service", GhostPluginFramework.LogLevel.INFORMATIONAL);
 
                 // Settings are rebuilt from the selected network for this service name and applied
                 // again. The plugin is neither started nor stopped here.

@@ -30,11 +30,11 @@ namespace Ghost.Views
         /// </summary>
         private void mnuStartService_Click_1(object sender, RoutedEventArgs e)
         {
-            if ((this.model.MainModel.SelectedService != null) && (this.model.MainModel.SelectedService.Status == GhostPluginFramework.ServiceStatus.Offline))
+            if ((this.model.MainModel.SelectedService != null) && (this.model.MainModel.SelectedService.Status == GhostPluginFramework.ServiceStatus.Stopped))
             {
                 this.model.StartPlugin();
             }
-            else if ((this.model.MainModel.SelectedService != null) && (this.model.MainModel.SelectedService.Status == GhostPluginFramework.ServiceStatus.Online))
+            else if ((this.model.MainModel.SelectedService != null) && (this.model.MainModel.SelectedService.Status == GhostPluginFramework.ServiceStatus.Running))
             {
                 this.model.StopPlugin();
             }
