@@ -5,7 +5,7 @@
 #   network_device.py --telnet [PORT]   Telnet on 127.0.0.1 (default 23), Username:/Password: login
 #   network_device.py                   the same command line on stdin/stdout (an sshd login shell)
 # Every address it gives as a neighbour or next hop is 127.0.0.1, so discovery stays on this host.
-import os, socket, socketserver, sys, termios, tty
+import os, socketserver, sys, termios, tty
 
 HOSTNAME = "LAB-R1"
 USERNAME = "nmtest"          # tests/sshd/start.sh gives the ssh account the same name and password
@@ -156,7 +156,7 @@ def word_fits(word, keyword):
 
 
 class Cli:
-    """One exec session: reads characters through read() (None at the end), writes text."""
+    """One exec session: reads characters from source() (None at the end), writes bytes with write()."""
 
     def __init__(self, read, write):
         self.source, self.write, self.echo = read, write, True
@@ -210,22 +210,21 @@ class Cli:
         return False
 
     def page(self, text):
-        lines = text.split("\n")
-        shown = 0
-        while shown < len(lines):
-            count = len(lines) - shown if self.length == 0 else self.length - 1
-            self.out("\n".join(lines[shown:shown + count]) + ("\n" if shown + count < len(lines) else ""))
-            shown += count
-            while shown < len(lines):
-                self.out(" --More-- ")
-                c = self.read()
-                self.out("\b" * 10 + " " * 10 + "\b" * 10)
-                if c is None or c not in " \r\n":
-                    return
-                if c == " ":
-                    break
-                self.out(lines[shown] + "\n")
-                shown += 1
+        # Pages of terminal length - 1 lines; at --More-- a space shows a page, Enter a line.
+        lines = text[:-1].split("\n")
+        shown, size = 0, len(lines) if self.length == 0 else self.length - 1
+        take = size
+        while True:
+            self.out("".join(line + "\n" for line in lines[shown:shown + take]))
+            shown += take
+            if shown >= len(lines):
+                return
+            self.out(" --More-- ")
+            c = self.read()
+            self.out("\b" * 10 + " " * 10 + "\b" * 10)
+            if c is None or c not in " \r\n":
+                return
+            take = size if c == " " else 1
 
     def enable(self):
         for attempt in range(3):
@@ -343,7 +342,8 @@ def main():
         return pending.pop(0)
 
     def write(data):
-        os.write(1, data)
+        sys.stdout.buffer.write(data)
+        sys.stdout.buffer.flush()
 
     try:
         Cli(read, write).run()

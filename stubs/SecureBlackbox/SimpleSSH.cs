@@ -103,6 +103,9 @@ namespace SBSimpleSSH
             var info = new ConnectionInfo(Address, Port, Username, methods.ToArray());
             if (SocketTimeout > 0)
                 info.Timeout = TimeSpan.FromMilliseconds(SocketTimeout);
+            // SSH.NET reads ECDSA host keys with ECDsaCng, which Mono lacks: the server's RSA or Ed25519 key is taken.
+            foreach (var name in info.HostKeyAlgorithms.Keys.Where(x => x.StartsWith("ecdsa")).ToList())
+                info.HostKeyAlgorithms.Remove(name);
 
             ssh = new SshClient(info);
             ssh.HostKeyReceived += (s, e) =>
