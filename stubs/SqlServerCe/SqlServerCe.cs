@@ -34,4 +34,41 @@ namespace System.Data.SqlServerCe
             SelectCommand.CommandText = selectCommandText;
         }
     }
+
+    /// <summary>
+    /// Creates and compacts the database file that a connection string names.
+    /// </summary>
+    public class SqlCeEngine
+    {
+        private readonly string connectionString;
+
+        public SqlCeEngine(string connectionString)
+        {
+            this.connectionString = connectionString;
+        }
+
+        public void CreateDatabase()
+        {
+            using (var connection = new SqlCeConnection(connectionString))
+                connection.Open();
+        }
+
+        /// <summary>
+        /// Compacts the database in place. SQLite here has no encryption, so a new password is refused.
+        /// </summary>
+        public void Compact(string destinationConnectionString)
+        {
+            var destination = new DbConnectionStringBuilder { ConnectionString = destinationConnectionString };
+            object password;
+            if (destination.TryGetValue("Password", out password) && !string.IsNullOrEmpty(password as string))
+                throw new NotSupportedException("This database store does not support a password.");
+            using (var connection = new SqlCeConnection(connectionString))
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = "VACUUM";
+                command.ExecuteNonQuery();
+            }
+        }
+    }
 }

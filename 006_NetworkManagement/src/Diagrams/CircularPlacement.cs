@@ -56,11 +56,10 @@ namespace NetworkManagement.Diagrams
             {
                 if (args["-radius"].Contains("%"))
                 {
-                    // An out-of-range percentage is replaced by 0.4, which is then read as 0.4
-                    // percent of the smaller side, not 40%.
+                    // An out-of-range percentage is replaced by the default, 40% of the smaller side.
                     if (radius > 100 || radius < 1)
                     {
-                        radius = DEF_RADIUS_PERCENT;
+                        radius = DEF_RADIUS_PERCENT * 100;
                     }
                     radius = Math.Min(pagesize.Width, pagesize.Height) * (radius / 100);
                 }

@@ -208,7 +208,7 @@ namespace NetworkManagement.Services
         private void AckRecieved(byte[] data, IPEndPoint endpoint)
         {
             // client ackd successfully, next block
-            Int16 ackblocknum = (Int16)(data[2] * 256 + data[3]);
+            ushort ackblocknum = (ushort)(data[2] * 256 + data[3]);
 
             string ipaddress = endpoint.Address.ToString();
             if (this.sessions.ContainsKey(ipaddress) == false)
