@@ -61,7 +61,8 @@ namespace Ghost.Dialogs
 
         private void btnImportDevices_Click_1(object sender, RoutedEventArgs e)
         {
-
+            model.ImportDevices();
+            ConfiguredDeviceCount = model.Devices.Count;
         }
 
         /// <summary>

@@ -119,12 +119,12 @@ namespace Ghost.Views
 
         private void mnuAddDevice_Click_1(object sender, RoutedEventArgs e)
         {
-           
+            model.AddScheduleDevice();
         }
 
         private void mnuDeleteDevice_Click_1(object sender, RoutedEventArgs e)
         {
-           
+            model.RemoveScheduleDevice();
         }
 
         private void mnuDeleteGroup_Click_1(object sender, RoutedEventArgs e)
