@@ -56,6 +56,8 @@ namespace NetworkManagement.Terminal.Scripting
         /// <returns></returns>
         public override string Execute(ITerminal terminal)
         {
+            // Variables resolve into locals, so each run reads their current values.
+            string regex = this.regex, inputvalue = this.inputvalue;
             if (regex.StartsWith("@"))
             {
                 var c = FindVariable(regex);

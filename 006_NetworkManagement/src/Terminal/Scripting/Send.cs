@@ -26,6 +26,8 @@ namespace NetworkManagement.Terminal.Scripting
         /// <returns></returns>
         public override string Execute(ITerminal terminal)
         {
+            // The variable resolves into a local, so each run reads its current value.
+            string cmd = this.cmd;
             if (cmd.StartsWith("@"))
             {
                 var p = FindVariable(cmd);
@@ -34,7 +36,7 @@ namespace NetworkManagement.Terminal.Scripting
                     throw new Exception(string.Format("Error at index {0}: Referenced variable {1} which does not exist wihtin the scope of this command.", this.GetOuterIndex(), this.cmd));
                 }
 
-                this.cmd = p.Value;
+                cmd = p.Value;
             }
 
             Console.WriteLine("send(\"{0}\")", cmd);
