@@ -236,6 +236,7 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal(5, global::CommonLib.Math.Algebra.DistanceBetweenPoints(new System.Windows.Point(0, 0), new System.Windows.Point(3, 4)), 6);
             Assert.Equal(Math.PI, global::CommonLib.Math.Algebra.DegreeToRadian(180), 6);
             Assert.All(global::CommonLib.Networking.LocalHost.GetIPAddresses(), a => System.Net.IPAddress.Parse(a.Split((char)37)[0]));
+            Assert.True(Directory.Exists(global::CommonLib.Reflection.Assembly.GetExecutingPath()));
         }
     }
 }
