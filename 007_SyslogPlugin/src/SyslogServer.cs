@@ -431,7 +431,7 @@ namespace SyslogPlugin
                                 {
                                     // Message and source IP match as lower-cased substrings;
                                     // severity, source and code must match exactly.
-                                    if (String.IsNullOrEmpty(filterMessage) || output[7].ToLower().Contains(FilterMessage))
+                                    if (String.IsNullOrEmpty(filterMessage) || output[7].ToLower().Contains(FilterMessage.ToLower()))
                                     {
                                         if (String.IsNullOrEmpty(filterSourceIP) || output[0].ToLower().Contains(filterSourceIP))
                                         {

@@ -311,7 +311,7 @@ namespace Ghost.ViewModels
                         "Either no report selected or the selected report has not be ran. Please ensure you run the report prior to export.");
 
                 var ds = new System.Data.DataSet();
-                ds.Tables.Add(this.mainmodel.SelectedReport.Results);
+                ds.Tables.Add(this.mainmodel.SelectedReport.Results.Copy());
 
                 var saveLocation = new Microsoft.Win32.SaveFileDialog();
                 saveLocation.Filter = "Open XML Spreadsheet | *.xlsx";
