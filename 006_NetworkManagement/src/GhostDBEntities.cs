@@ -372,7 +372,7 @@ namespace NetworkManagement
             return list;
         }
 
-        private static void AddParameter(DbCommand command, string name, object value)
+        internal static void AddParameter(DbCommand command, string name, object value)
         {
             DbParameter parameter = command.CreateParameter();
             parameter.ParameterName = name;

@@ -57,44 +57,39 @@ namespace Lextm.SharpSnmpLib.Security
         }
     }
 
-    public sealed class MD5AuthenticationProvider : IAuthenticationProvider
+    /// <summary>HMAC-96 authentication with the hash the subclass names (RFC 3414 6 and 7).</summary>
+    public abstract class HmacAuthenticationProvider : IAuthenticationProvider
     {
+        private readonly Func<HashAlgorithm> hash;
+        private readonly Func<byte[], HMAC> hmac;
         private readonly byte[] key;
 
-        public MD5AuthenticationProvider(OctetString phrase)
+        protected HmacAuthenticationProvider(OctetString phrase, Func<HashAlgorithm> hash, Func<byte[], HMAC> hmac)
         {
-            key = Usm.Digest(MD5.Create(), phrase.GetRaw());
+            this.hash = hash;
+            this.hmac = hmac;
+            key = Usm.Digest(hash(), phrase.GetRaw());
         }
 
         public byte[] PasswordToKey(byte[] password, byte[] engineId)
         {
-            return Usm.Localise(MD5.Create(), Usm.Digest(MD5.Create(), password), engineId);
+            return Usm.Localise(hash(), Usm.Digest(hash(), password), engineId);
         }
 
         public byte[] ComputeHash(byte[] message, byte[] engineId)
         {
-            return Usm.Hmac96(new HMACMD5(Usm.Localise(MD5.Create(), key, engineId)), message);
+            return Usm.Hmac96(hmac(Usm.Localise(hash(), key, engineId)), message);
         }
     }
 
-    public sealed class SHA1AuthenticationProvider : IAuthenticationProvider
+    public sealed class MD5AuthenticationProvider : HmacAuthenticationProvider
     {
-        private readonly byte[] key;
+        public MD5AuthenticationProvider(OctetString phrase) : base(phrase, MD5.Create, k => new HMACMD5(k)) { }
+    }
 
-        public SHA1AuthenticationProvider(OctetString phrase)
-        {
-            key = Usm.Digest(SHA1.Create(), phrase.GetRaw());
-        }
-
-        public byte[] PasswordToKey(byte[] password, byte[] engineId)
-        {
-            return Usm.Localise(SHA1.Create(), Usm.Digest(SHA1.Create(), password), engineId);
-        }
-
-        public byte[] ComputeHash(byte[] message, byte[] engineId)
-        {
-            return Usm.Hmac96(new HMACSHA1(Usm.Localise(SHA1.Create(), key, engineId)), message);
-        }
+    public sealed class SHA1AuthenticationProvider : HmacAuthenticationProvider
+    {
+        public SHA1AuthenticationProvider(OctetString phrase) : base(phrase, SHA1.Create, k => new HMACSHA1(k)) { }
     }
 
     /// <summary>DES-CBC (RFC 3414 8): key = first 8 bytes of the localised key, pre-IV = the next 8.</summary>

@@ -62,12 +62,7 @@ namespace NetworkManagement.Model
                 command.Transaction = transaction;
                 command.CommandText = sql;
                 for (int i = 0; i < parameters.Length; i += 2)
-                {
-                    DbParameter parameter = command.CreateParameter();
-                    parameter.ParameterName = parameters[i];
-                    parameter.Value = parameters[i + 1];
-                    command.Parameters.Add(parameter);
-                }
+                    GhostDBEntities.AddParameter(command, parameters[i], parameters[i + 1]);
                 return command.ExecuteScalar();
             }
         }
