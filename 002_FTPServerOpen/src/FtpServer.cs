@@ -53,6 +53,7 @@ namespace FTPServerOpen
             } 
             set {
                 hostIPaddress = value;
+                this.propertyChanged("HostIPaddress");
             } 
         }
 

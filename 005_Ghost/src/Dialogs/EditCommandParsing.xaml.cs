@@ -21,6 +21,7 @@ namespace Ghost.Dialogs
         #region Event Handlers
         private void btnRunNode_Click_1(object sender, RoutedEventArgs e)
         {
+            this.model.RunTest();
         }
 
         private void mnuSearch_Click_1(object sender, RoutedEventArgs e)

@@ -80,7 +80,7 @@ namespace Ghost.ViewModels
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1009"));
                 // Read-only jobs are the built-in ones, such as the discovery job reports depend on.
                 if (job.jobIsReadonly)
-                    throw new Exception("This activity is read only and can't be removed.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1052"));
 
                 if (System.Windows.MessageBox.Show("Are you sure you want to remove the selected activity?", "Warning", MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.No)
                     return;
@@ -132,8 +132,8 @@ namespace Ghost.ViewModels
         }
 
         /// <summary>
-        /// true runs the activity on all of its devices, false only on those selected in the
-        /// device list. Either way the commander only queues devices in the job's device list.
+        /// true runs the activity on all of its devices, false only on those of them selected in
+        /// the device list.
         /// </summary>
         public void RunActivity(bool allDevices)
         {
@@ -172,10 +172,7 @@ namespace Ghost.ViewModels
                 // sent.
                 foreach (JobCommand command in adhoc.JobCommands.ToList())
                     this.DeleteCommand(command);
-                // The commander only queues devices linked to the job.
-                foreach (Device device in this.mainmodel.Devices.Where(x => x.IsSelected && !adhoc.JobsDevices.Any(y => y.jdDeviceID == x.dvcID)).ToList())
-                    adhoc.JobsDevices.Add(JobsDevice.CreateJobsDevice(Guid.NewGuid(), device.dvcID, adhoc.jobID));
-                this.mainmodel.Save(false);
+                this.AddActivityDevices(adhoc, this.mainmodel.Devices.Where(x => x.IsSelected));
 
                 // The dialog writes its commands into the selected activity and saves them.
                 this.mainmodel.SelectedActivity = adhoc;
@@ -202,7 +199,7 @@ namespace Ghost.ViewModels
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1009"));
                 string folder = this.mainmodel.SelectedActivity.jobOutputFolder;
                 if (string.IsNullOrEmpty(folder))
-                    throw new Exception("The activity has no output folder.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1053"));
 
                 // A relative folder lies under the data location, as the commander resolves it.
                 if (!System.IO.Path.IsPathRooted(folder))
@@ -241,7 +238,7 @@ namespace Ghost.ViewModels
                 if (this.mainmodel.SelectedActivity == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1009"));
                 if (string.IsNullOrEmpty(this.mainmodel.SelectedActivity.jobPostParseScript))
-                    throw new Exception("The activity has no post parse script.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1054"));
 
                 this.mainmodel.DBmodel.ExecuteBatchScript(this.mainmodel.SelectedActivity.jobPostParseScript);
                 this.mainmodel.Log("Post parse script executed.", LogLevel.INFORMATIONAL, true);
@@ -254,6 +251,17 @@ namespace Ghost.ViewModels
         #endregion
 
         #region Devices
+        /// <summary>
+        /// Links the devices to the job, since the commander only runs devices in the job's
+        /// device list, and saves.
+        /// </summary>
+        public void AddActivityDevices(Job job, IEnumerable<Device> devices)
+        {
+            foreach (Device device in devices.Where(x => !job.JobsDevices.Any(y => y.jdDeviceID == x.dvcID)).ToList())
+                job.JobsDevices.Add(JobsDevice.CreateJobsDevice(Guid.NewGuid(), device.dvcID, job.jobID));
+            this.mainmodel.Save(false);
+        }
+
         /// <summary>
         /// Only sets in-memory flags; nothing is saved until ApplyActivityDeviceList runs.
         /// </summary>
@@ -305,7 +313,7 @@ namespace Ghost.ViewModels
                 if (job == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1009"));
                 if (string.IsNullOrWhiteSpace(cmd))
-                    throw new Exception("A command is required.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1055"));
                 Vendor vendor = this.SelectedVendor ?? this.mainmodel.DBmodel.Vendors.FirstOrDefault();
                 if (vendor == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1014"));
@@ -327,7 +335,7 @@ namespace Ghost.ViewModels
             try
             {
                 if (this.mainmodel.SelectedCommand == null)
-                    throw new Exception("There is no command selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1056"));
 
                 this.DeleteCommand(this.mainmodel.SelectedCommand);
                 this.mainmodel.Save(false);
@@ -367,7 +375,7 @@ namespace Ghost.ViewModels
             {
                 JobCommand command = this.mainmodel.SelectedCommand;
                 if (command == null)
-                    throw new Exception("There is no command selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1056"));
 
                 List<JobCommand> ordered = command.Job.JobCommands.OrderBy(x => x.jcOrder).ToList();
                 int index = ordered.IndexOf(command) + step;
@@ -434,7 +442,7 @@ namespace Ghost.ViewModels
             try
             {
                 if (this.SelectedSchedule == null)
-                    throw new Exception("There is no schedule selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1057"));
 
                 this.mainmodel.DBmodel.JobSchedules.DeleteObject(this.SelectedSchedule);
                 this.mainmodel.Save(false);
@@ -454,7 +462,7 @@ namespace Ghost.ViewModels
             try
             {
                 if (this.SelectedSchedule == null)
-                    throw new Exception("There is no schedule selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1057"));
 
                 GenericSelectSingleValue dialog = new GenericSelectSingleValue("Select a device group",
                     this.mainmodel.Devices.Select(x => x.dvcGroup).Where(x => !string.IsNullOrEmpty(x)).Distinct());
@@ -476,7 +484,7 @@ namespace Ghost.ViewModels
             try
             {
                 if (this.SelectedSchedule == null || this.SelectedDeviceGroup == null)
-                    throw new Exception("There is no device group selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1058"));
 
                 this.SelectedSchedule.DeviceGroups.Remove(this.SelectedDeviceGroup);
                 this.mainmodel.Save(false);
@@ -495,7 +503,7 @@ namespace Ghost.ViewModels
             try
             {
                 if (this.SelectedSchedule == null)
-                    throw new Exception("There is no schedule selected.");
+                    throw new Exception(ApplicationModel.GetErrorMessage("nv1057"));
                 Device device = this.mainmodel.SelectedDevice;
                 if (device == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1031"));
@@ -600,16 +608,18 @@ namespace Ghost.ViewModels
         private void Run(Job job, Func<Device, bool> selected)
         {
             if (this.mainmodel.BackgroundProcess != null && this.mainmodel.BackgroundProcess.IsRunning)
-                throw new Exception(string.Format("Another process '{0}' is currently running, please wait for this process to end before running an activity", this.mainmodel.BackgroundProcess.ProcessName));
+                throw new Exception(ApplicationModel.GetErrorMessage("nv1059", this.mainmodel.BackgroundProcess.ProcessName));
             if (this.mainmodel.SelectedNetwork == null)
                 throw new Exception(ApplicationModel.GetErrorMessage("nv1015"));
             if (selected != null && !job.AllowSelectedDevices)
-                throw new Exception(string.Format("The activity '{0}' parses its results and can only run on all of its devices.", job.jobName));
+                throw new Exception(ApplicationModel.GetErrorMessage("nv1060", job.jobName));
 
-            // The commander runs the flagged devices that are in the job's device list; the
-            // others only tell it which addresses are already known.
+            // The commander counts the flagged devices and runs those in the job's device list,
+            // so only those are flagged; the others only tell it which addresses are known.
             foreach (Device device in this.mainmodel.Devices)
-                device.IsCurrentSelectedActivity = selected == null || selected(device);
+                device.IsCurrentSelectedActivity = job.JobsDevices.Any(x => x.jdDeviceID == device.dvcID) && (selected == null || selected(device));
+            if (!this.mainmodel.Devices.Any(x => x.IsCurrentSelectedActivity))
+                throw new Exception(ApplicationModel.GetErrorMessage("nv1061", job.jobName));
 
             DiscoveryCommander commander = new DiscoveryCommander(this.mainmodel.DBmodel, job, this.mainmodel.SelectedNetwork, this.mainmodel.MaxDevices, this.mainmodel.DataLocation);
             commander.Devices = this.mainmodel.Devices.ToList();

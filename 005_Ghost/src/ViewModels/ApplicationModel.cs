@@ -80,6 +80,16 @@ namespace Ghost.ViewModels
             { "nv1049", "The {0} edition allows one network." },
             { "nv1050", "The product key could not be validated, the product stays unregistered." },
             { "nv1051", "The product key is not valid or is a demo key." },
+            { "nv1052", "This activity is read only and can't be removed." },
+            { "nv1053", "The activity has no output folder." },
+            { "nv1054", "The activity has no post parse script." },
+            { "nv1055", "A command is required." },
+            { "nv1056", "There is no command selected." },
+            { "nv1057", "There is no schedule selected." },
+            { "nv1058", "There is no device group selected." },
+            { "nv1059", "Another process '{0}' is currently running, please wait for this process to end before running an activity" },
+            { "nv1060", "The activity '{0}' parses its results and can only run on all of its devices." },
+            { "nv1061", "None of the devices to run is in the device list of the activity '{0}'. Add them with Edit Activity." },
             { "nv3002", "{0} rows" },
             { "nv3013", "{0} seconds" }
         };
@@ -215,10 +225,13 @@ namespace Ghost.ViewModels
         {
             try
             {
-                // Finished goes on to discover the devices entered; Skip discovery ends here.
+                // Finished goes on to discover the devices entered, which join the discovery job's
+                // device list; Skip discovery ends here.
+                List<Device> known = Devices.ToList();
                 if (new GettingStartedWizard(this).ShowDialog() == true)
                 {
                     SelectedActivity = Activities.FirstOrDefault(x => x.jobID == DiscoveryJobID);
+                    ActivitiesViewModel.AddActivityDevices(SelectedActivity, Devices.Except(known));
                     ActivitiesViewModel.RunActivity(true);
                 }
             }
@@ -229,7 +242,7 @@ namespace Ghost.ViewModels
         }
 
         /// <summary>
-        /// Adds a device to the selected network for every IP address in a text or CSV file that
+        /// Adds a device to the selected network for every dotted IPv4 address in a text or CSV file that
         /// the network doesn't hold yet, until the edition's device limit.
         /// </summary>
         public void ImportDevices()
@@ -243,7 +256,7 @@ namespace Ghost.ViewModels
                     return;
                 System.Net.IPAddress ip;
                 foreach (string address in File.ReadAllText(dialog.FileName).Split(new[] { ',', ';', ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Where(x => System.Net.IPAddress.TryParse(x, out ip) && !Devices.Any(d => d.dvcIPAddress == x)).Distinct().ToList())
+                    .Where(x => x.Split('.').Length == 4 && System.Net.IPAddress.TryParse(x, out ip) && !Devices.Any(d => d.dvcIPAddress == x)).Distinct().ToList())
                 {
                     FeatureAuthorization(Features.ADDDEVICE);
                     DevicesViewModel.AddDevice(address);
@@ -300,10 +313,17 @@ namespace Ghost.ViewModels
                 }
                 Save(false);
                 DBmodel.Dispose();
-                new SqlCeEngine(StoreConnectionString(DataLocation + @"\GhostDB.sdf", dbPassword)).Compact(StoreConnectionString("", password));
-                dbPassword = password;
-                DBmodel = OpenDatabase();
-                LoadData();
+                try
+                {
+                    new SqlCeEngine(StoreConnectionString(DataLocation + @"\GhostDB.sdf", dbPassword)).Compact(StoreConnectionString("", password));
+                    dbPassword = password;
+                }
+                finally
+                {
+                    // The database is opened again whether the compaction worked or not.
+                    DBmodel = OpenDatabase();
+                    LoadData();
+                }
             }
             catch (Exception e)
             {

@@ -52,6 +52,16 @@ namespace Ghost.Views
             model.RunActivity(false); //only selected
         }
 
+        /// <summary>
+        /// The list shows the model's selection and hands back only an activity that it lists, so
+        /// the hidden ad hoc job that the model selects while it runs is not replaced by none.
+        /// </summary>
+        private void lstActivities_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (lstActivities.SelectedItem != null)
+                model.MainModel.SelectedActivity = (NetworkManagement.Job)lstActivities.SelectedItem;
+        }
+
         private void mnuOpenOutputDir_Click_1(object sender, RoutedEventArgs e)
         {
             model.OpenActivityOutputFolder();
