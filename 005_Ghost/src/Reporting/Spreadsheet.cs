@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -29,6 +30,7 @@ namespace Reporting.OpenXML
                 WorkbookPart workbookPart = document.AddWorkbookPart();
                 workbookPart.Workbook = new Workbook(new Sheets());
                 uint sheetId = 1;
+                HashSet<string> sheetNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (DataTable table in ds.Tables)
                 {
                     DataColumn[] columns = table.Columns.Cast<DataColumn>().ToArray();
@@ -38,7 +40,7 @@ namespace Reporting.OpenXML
 
                     WorksheetPart sheetPart = workbookPart.AddNewPart<WorksheetPart>();
                     sheetPart.Worksheet = new Worksheet(data);
-                    workbookPart.Workbook.Sheets.Append(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = sheetId++, Name = SheetName(table.TableName) });
+                    workbookPart.Workbook.Sheets.Append(new Sheet { Id = workbookPart.GetIdOfPart(sheetPart), SheetId = sheetId++, Name = SheetName(table.TableName, sheetNames) });
                 }
             }
         }
@@ -61,12 +63,19 @@ namespace Reporting.OpenXML
         }
 
         /// <summary>
-        /// Excel refuses sheet names longer than 31 characters or holding : \ / ? * [ ].
+        /// Excel refuses sheet names longer than 31 characters or holding : \ / ? * [ ], and a
+        /// workbook with two sheets of one name, ignoring case; a repeated name ends in " (2)", " (3)"...
         /// </summary>
-        private static string SheetName(string name)
+        private static string SheetName(string name, HashSet<string> used)
         {
             name = Regex.Replace(name, @"[:\\/?*\[\]]", "_");
-            return name.Length > 31 ? name.Substring(0, 31) : name;
+            string sheetName = name.Length > 31 ? name.Substring(0, 31) : name;
+            for (int n = 2; !used.Add(sheetName); n++)
+            {
+                string suffix = $" ({n})";
+                sheetName = name.Substring(0, Math.Min(name.Length, 31 - suffix.Length)) + suffix;
+            }
+            return sheetName;
         }
     }
 }

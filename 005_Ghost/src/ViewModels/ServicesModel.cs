@@ -136,7 +136,7 @@ namespace Ghost.ViewModels
                     mainmodel.Save(false);
                 }
 
-                // Plugins that are idle count as running in this total.
+                // Only plugins whose status is Running count in this total.
                 this.StatusMessage = string.Format("{0} Running", this.mainmodel.Services.Count(x => x.Status == ServiceStatus.Running));
             }
             catch (Exception ex)

@@ -25,8 +25,8 @@ namespace Ghost.Views
         }
 
         /// <summary>
-        /// One menu item both starts and stops the service. An Offline service is started and an
-        /// Online one stopped; no selection, or any other status, does nothing.
+        /// One menu item both starts and stops the service. A Stopped service is started and a
+        /// Running one stopped; no selection, or any other status, does nothing.
         /// </summary>
         private void mnuStartService_Click_1(object sender, RoutedEventArgs e)
         {
