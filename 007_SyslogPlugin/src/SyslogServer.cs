@@ -527,7 +527,7 @@ namespace SyslogPlugin
                 m_Server = new UdpClient(514);
 
 
-                var enc = new System.Text.UTF7Encoding();
+                var enc = new System.Text.UTF8Encoding();
 
                 Status = GhostPluginFramework.ServiceStatus.Running;
 

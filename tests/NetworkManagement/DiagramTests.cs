@@ -69,6 +69,26 @@ namespace Ghost.Tests.NetworkManagement
         }
 
         [Fact]
+        public void AutoPlacement_CentresTheOneHubAndRingsTheDevicesLinkedToIt()
+        {
+            // neighbour counts: hub 3, one device 2, three devices 1, the lone one 0
+            var hub = ModelTests.NewDevice("10.0.2.1", "hub");
+            var others = Devices(4);
+            var lone = ModelTests.NewDevice("10.0.2.9", "lone");
+            for (int i = 0; i < 3; i++)
+                Link(hub, others[i]);
+            Link(others[2], others[3]);
+            var all = new[] { lone }.Concat(others).Concat(new[] { hub }).ToList();
+
+            new AutoPlacement().Place(all, new Size(1000, 800), new Dictionary<string, string>());
+
+            Assert.Equal(1, hub.ShapePlacementLevel);
+            Assert.Equal(new Point(500, 400), new Point(hub.X, hub.Y));
+            Assert.All(others, d => { Assert.Equal(2, d.ShapePlacementLevel); Assert.Equal(240, Distance(d, 500, 400), 3); });
+            Assert.Equal(-1, lone.ShapePlacementLevel);
+        }
+
+        [Fact]
         public void AutoPlacement_RingsANetworkWithoutHubsAndRejectsNoList()
         {
             var chain = Devices(3);

@@ -60,35 +60,32 @@ namespace NetworkManagement.Diagrams
             // no device has neighbours.
             averageConnections = averageConnections / (double)shapes.Count();
 
-            // These sums add up the group sizes (the dictionary values), filtered on those values,
-            // not on the neighbour counts in the keys. With {0:1, 2:2} this gives 3, 1, 2 and 0.
             int isolatedDevices = (
                 from x in shapesGroupedByConnectionsCount
-                where x.Value > 0
+                where x.Key > 0
                 select x.Value
                 ).Sum();
             int deviceWithOnlyOneNeighbor =
                 (from x in shapesGroupedByConnectionsCount
-                 where x.Value == 1
+                 where x.Key == 1
                  select x.Value
                  ).Sum();
             int deviceWith2Neighbors =
                 (from x in shapesGroupedByConnectionsCount
-                 where x.Value == 2
+                 where x.Key == 2
                  select x.Value
                 ).Sum();
             int deviceWith3OrMoreNeighbors =
                 (from x in shapesGroupedByConnectionsCount
-                 where x.Value > 2
+                 where x.Key > 2
                  select x.Value
                 ).Sum();
             // First() is safe because the list is non-empty, so the dictionary has at least one
-            // entry. Note it takes the Value of the highest key, which is the number of devices
-            // sharing the top count, not the count itself.
+            // entry.
             int highestConnectionCount =
                 (from x in shapesGroupedByConnectionsCount.OrderByDescending(x => x.Key)
                 select x
-                ).First().Value;
+                ).First().Key;
 
             double averageConnection = 0;
             int placementPattern = 0;
@@ -122,7 +119,6 @@ namespace NetworkManagement.Diagrams
                 if (placementPattern == 1)//core connector only
                 {
                     // Chooses the first device whose own count equals highestConnectionCount.
-                    // First() throws if no device has exactly that count.
                     Device core = shapes.First(x => x.ShapeNeighborCount == highestConnectionCount);
                     core.ShapePlacementLevel = 1;
                     core.X = pagesize.Width / 2;
