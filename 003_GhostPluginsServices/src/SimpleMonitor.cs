@@ -418,8 +418,8 @@ namespace Ghost.Plugins.Services
                     }
                 }
 
-                // On shutdown every device, monitored or not, goes to Unknown so no stale up/down
-                // status remains.
+                // On shutdown every device, monitored or not, goes to NOTMONITORING so no stale
+                // up/down status remains.
                 foreach (var md in monitoringDevices.ToList())
                 {
                     md.Device.Status = MonitorStatus.NOTMONITORING;

@@ -43,7 +43,7 @@ namespace NetworkManagement
         /// <param name="devBootImage">Initial value of the devBootImage property.</param>
         public static Device CreateDevice(global::System.Guid devID, global::System.String devName, global::System.String devDNSName, global::System.String devIP, global::System.String devIcon, global::System.String devAssetTag, global::System.String devManufacturer, global::System.String devBootImage)
         {
-            // Only the non-nullable columns are set here; nullable ones such as devDescription,
+            // Only the factory's parameters are set here; other columns such as devDescription,
             // devEnclosureID and the ping fields stay null until assigned.
             Device device = new Device();
             device.devID = devID;
@@ -171,7 +171,7 @@ namespace NetworkManagement
             {
                 OndevDNSNameChanging(value);
                 ReportPropertyChanging("devDNSName");
-                // Non-nullable like devName: assigning null throws rather than storing it.
+                // Nullable like devName: assigning null stores null.
                 _devDNSName = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devDNSName");
                 OndevDNSNameChanged();
@@ -214,7 +214,7 @@ namespace NetworkManagement
             {
                 OndevIconChanging(value);
                 ReportPropertyChanging("devIcon");
-                // Non-nullable: a null icon is rejected at assignment.
+                // Nullable: a null icon is stored as null.
                 _devIcon = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devIcon");
                 OndevIconChanged();
@@ -255,8 +255,7 @@ namespace NetworkManagement
             {
                 OndevAssetTagChanging(value);
                 ReportPropertyChanging("devAssetTag");
-                // Non-nullable: CreateDevice needs an asset tag, even an empty one, or the setter
-                // throws.
+                // Nullable: CreateDevice may be given a null asset tag.
                 _devAssetTag = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devAssetTag");
                 OndevAssetTagChanged();
@@ -277,7 +276,7 @@ namespace NetworkManagement
             {
                 OndevManufacturerChanging(value);
                 ReportPropertyChanging("devManufacturer");
-                // Non-nullable: a null manufacturer throws here.
+                // Nullable: a null manufacturer is stored as null.
                 _devManufacturer = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devManufacturer");
                 OndevManufacturerChanged();
@@ -405,7 +404,7 @@ namespace NetworkManagement
             {
                 OndevBootImageChanging(value);
                 ReportPropertyChanging("devBootImage");
-                // Non-nullable: a null boot image throws here.
+                // Nullable: a null boot image is stored as null.
                 _devBootImage = StructuralObject.SetValidValue(value, true);
                 ReportPropertyChanged("devBootImage");
                 OndevBootImageChanged();
