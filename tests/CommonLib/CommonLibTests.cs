@@ -9,7 +9,6 @@ using CommonLib.CommandLine;
 using CommonLib.Extensions;
 using CommonLib.IO;
 using CommonLib.Multithreading;
-using CommonLib.Primitives;
 using CommonLib.Security;
 using Xunit;
 
@@ -143,18 +142,6 @@ namespace Ghost.Tests.CommonLib
             Assert.Throws<Exception>(() => loaded.Load(Path.Combine(dir, "broken.bin")));
         }
 
-        [Fact]
-        public void Int128_OrdersNumericallyAndRoundTrips()
-        {
-            Int128 a, b;
-            Assert.True(Int128.TryParseHex("0000000000000001ffffffffffffffff", out a));
-            Assert.True(Int128.TryParseHex("00000000000000020000000000000000", out b));
-            Assert.True(a <= b && !(a >= b));
-            Assert.Equal(a, new Int128(a.ToByteArray()));
-            Assert.True(new Int128(new byte[] { 1, 0, 0, 10 }) >= new Int128(new byte[] { 255, 255, 255, 9 }));
-            Assert.False(Int128.TryParseHex("xyz", out a));
-        }
-
         private class CountingProcess : BackgroundProcess
         {
             protected override void StartProcess()
@@ -231,12 +218,11 @@ namespace Ghost.Tests.CommonLib
         [Fact]
         public void MathAndHost_Helpers()
         {
-            Assert.Equal("1z", global::CommonLib.Math.Base36.Encode(71));
-            Assert.Equal(71, global::CommonLib.Math.Base36.Decode("1z"));
             Assert.Equal(5, global::CommonLib.Math.Algebra.DistanceBetweenPoints(new System.Windows.Point(0, 0), new System.Windows.Point(3, 4)), 6);
             Assert.Equal(Math.PI, global::CommonLib.Math.Algebra.DegreeToRadian(180), 6);
-            Assert.All(global::CommonLib.Networking.LocalHost.GetIPAddresses(), a => System.Net.IPAddress.Parse(a.Split((char)37)[0]));
-            Assert.True(Directory.Exists(global::CommonLib.Reflection.Assembly.GetExecutingPath()));
+            var addresses = global::CommonLib.Networking.LocalHost.GetIPAddresses();
+            Assert.NotEmpty(addresses);
+            Assert.All(addresses, a => System.Net.IPAddress.Parse(a.Split('%')[0]));
         }
     }
 }

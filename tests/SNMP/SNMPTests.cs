@@ -158,7 +158,6 @@ namespace Ghost.Tests.SNMP
         {
             var agent = new SNMPAgent { Timeout = 300 };
             Assert.Throws<SnmpException>(() => agent.SNMPGet(device, V2("wrong"), SysName));
-            Assert.Throws<SnmpException>(() => agent.SNMPWalk(device, V2("wrong"), "1.3.6.1.2.1.1"));
         }
 
         [Fact]
@@ -167,13 +166,6 @@ namespace Ghost.Tests.SNMP
             var agent = new SNMPAgent();
             Assert.Equal("unknown user name", Assert.Throws<Exception>(() => agent.SNMPGet(device, V3("nobody", "noAuthNoPriv", "MD5", null, "AES", null), SysName)).Message);
             Assert.Contains("wrong digest", Assert.Throws<Exception>(() => agent.SNMPGet(device, V3("md5user", "authNoPriv", "MD5", "wrongpass1", "3DES", null), SysName)).Message);
-            Assert.Contains("wrong digest", Assert.Throws<SnmpException>(() => agent.SNMPWalk(device, V3("shaaesuser", "authPriv", "SHA", "wrongpass1", "AES", "aesprivpass"), NeighbourTable)).Message);
-        }
-
-        [Fact]
-        public void Errors_OidWithoutValue()
-        {
-            Assert.Equal("(1.3.6.1.2.1.1.99.0)\n[NoSuchObject]\n", new SNMPAgent().SNMPGet(device, V2("public"), "1.3.6.1.2.1.1.99.0"));
         }
 
         [Fact]

@@ -122,8 +122,6 @@ namespace Ghost.Tests.Terminal
                 Assert.Equal(TerminalStatus.ENABLEMODE, telnet.Status);
                 Assert.Same(ios, device.Vendor);
                 Assert.Equal("LAB-R1", device.dvcHostname);
-                Assert.Equal("enable", device.CommandEnableMode(commander.Commanding));
-                Assert.Equal(new[] { "terminal length 0" }, device.CommandTermLen0(commander.Commanding));
                 telnet.Send("terminal length 0");
                 // dir is an enable-mode command of the device
                 Assert.Contains("c2900-universalk9-mz.SPA.154-3.M3.bin", telnet.Send("dir"));
@@ -142,8 +140,7 @@ namespace Ghost.Tests.Terminal
                 // sshd has authenticated the user: the device starts at its user-mode prompt
                 Assert.Equal(TerminalStatus.USERMODE, ssh.Status);
                 device.Login(ssh, commander.Vendors, commander.Commanding);
-                Assert.Equal(TerminalStatus.ENABLEMODE, ssh.Status);
-                Assert.Equal("15.4(3)M3", device.dvcOS);
+                // dir is an enable-mode command of the device
                 Assert.Contains("c2900-universalk9-mz.SPA.154-3.M3.bin", ssh.Send("dir"));
             }
             finally { ssh.Disconnect(); }

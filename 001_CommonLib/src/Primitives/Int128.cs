@@ -6,7 +6,7 @@ namespace CommonLib.Primitives
     /// <summary>
     /// An unsigned 128 bit value, ordered numerically. Used for MD5 hashes and IPv4/IPv6 addresses.
     /// </summary>
-    public struct Int128 : IComparable<Int128>, IEquatable<Int128>
+    public struct Int128 : IComparable<Int128>
     {
         private readonly ulong high;
         private readonly ulong low;
@@ -57,21 +57,6 @@ namespace CommonLib.Primitives
         public int CompareTo(Int128 other)
         {
             return high != other.high ? high.CompareTo(other.high) : low.CompareTo(other.low);
-        }
-
-        public bool Equals(Int128 other)
-        {
-            return high == other.high && low == other.low;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Int128 && Equals((Int128)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return high.GetHashCode() ^ low.GetHashCode();
         }
 
         public override string ToString()
