@@ -73,6 +73,8 @@ namespace NetworkManagement
             { "nm1068", "Table {0} must have a GUID primary key." },
             { "nm1069", "There is no list of devices to place." },
             { "nm1070", "The SNMP request failed: {0}" },
+            { "nm1071", "A command is required." },
+            { "nm1072", "A name is required." },
         };
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace NetworkManagement
     {
         private string validateName()
         {
-            return string.IsNullOrWhiteSpace(jcCommand) ? "A command is required." : string.Empty;
+            return string.IsNullOrWhiteSpace(jcCommand) ? Global.GetErrorMessage("nm1071") : string.Empty;
         }
     }
 
@@ -131,7 +131,7 @@ namespace NetworkManagement
 
         private string validateName()
         {
-            return string.IsNullOrWhiteSpace(dcName) ? "A name is required." : string.Empty;
+            return string.IsNullOrWhiteSpace(dcName) ? Global.GetErrorMessage("nm1072") : string.Empty;
         }
     }
 }

@@ -125,7 +125,14 @@ namespace CommonLib.IO
                     foreach (Field field in Fields)
                     {
                         field.Bind(csvHeader.Select(x => x.Trim().Trim('"')).ToList());
-                        Results.Columns.Add(field.Alias, field.IsAggregateFunction ? field.Function == FunctionTypes.GROUP_CONCAT ? typeof(string) : field.Function == FunctionTypes.COUNT ? typeof(int) : typeof(decimal) : field.FieldType == FieldTypes.INT ? typeof(int) : typeof(string));
+                        // COUNT gives int, SUM and AVG decimal, GROUP_CONCAT text; other fields are text
+                        // unless CONVERT makes them int
+                        Type type = field.FieldType == FieldTypes.INT ? typeof(int) : typeof(string);
+                        if (field.IsAggregateFunction && field.Function != FunctionTypes.GROUP_CONCAT)
+                        {
+                            type = field.Function == FunctionTypes.COUNT ? typeof(int) : typeof(decimal);
+                        }
+                        Results.Columns.Add(field.Alias, type);
                     }
                     if (IsGroupBy)
                     {
@@ -154,12 +161,16 @@ namespace CommonLib.IO
                     // rows are grouped on the GROUP BY fields; without GROUP BY all rows form one group
                     var groups = rows.GroupBy(r => String.Join("\0", Fields.Where(f => f.GroupBy).Select(f => f.Value(r))));
                     foreach (var group in groups)
+                    {
                         Results.Rows.Add(Fields.Select(f => f.Aggregate(group.ToList())).ToArray());
+                    }
                 }
                 else
                 {
                     foreach (var row in rows)
+                    {
                         Results.Rows.Add(Fields.Select(f => f.Value(row)).ToArray());
+                    }
                 }
 
                 var view = Results.DefaultView;
@@ -290,7 +301,9 @@ namespace CommonLib.IO
                 {
                     // CONVERT reads its second argument; COUNT(*) reads no column
                     foreach (Field f in FunctionFields.Skip(Function == FunctionTypes.CONVERT ? 1 : 0).Where(x => x.Name != "*"))
+                    {
                         f.Bind(header);
+                    }
                     return;
                 }
                 SourceIndex = header.FindIndex(x => x.ToLower() == Name.ToLower());
@@ -306,7 +319,9 @@ namespace CommonLib.IO
             public object Value(String[] row)
             {
                 if (IsFunction)
+                {
                     return int.Parse(FunctionFields[1].Value(row).ToString(), CultureInfo.InvariantCulture);
+                }
                 return SourceIndex < row.Length ? row[SourceIndex] : "";
             }
 
@@ -316,12 +331,18 @@ namespace CommonLib.IO
             public object Aggregate(List<String[]> rows)
             {
                 if (!IsAggregateFunction)
+                {
                     return Value(rows[0]);
+                }
                 if (Function == FunctionTypes.COUNT)
+                {
                     return rows.Count;
+                }
                 var values = rows.Select(r => FunctionFields[0].Value(r).ToString());
                 if (Function == FunctionTypes.GROUP_CONCAT)
+                {
                     return String.Join(",", values);
+                }
                 var numbers = values.Select(v => decimal.Parse(v, CultureInfo.InvariantCulture));
                 return Function == FunctionTypes.SUM ? numbers.Sum() : numbers.Average();
             }

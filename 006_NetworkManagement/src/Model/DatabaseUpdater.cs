@@ -21,7 +21,9 @@ namespace NetworkManagement.Model
             List<DatabaseUpdate> updates = new List<DatabaseUpdate>();
             Properties.Resources.DatabaseUpdates.Deserialize(ref updates);
             if (connection.State != ConnectionState.Open)
+            {
                 connection.Open();
+            }
 
             int version = GetVersion(connection);
             foreach (DatabaseUpdate update in updates.Where(x => x.CurrentDBVersion > version).OrderBy(x => x.CurrentDBVersion))
@@ -29,7 +31,9 @@ namespace NetworkManagement.Model
                 using (DbTransaction transaction = connection.BeginTransaction())
                 {
                     foreach (string statement in Regex.Split(update.SchemaUpdates + "\nGO\n" + update.DataUpdates, @"^\s*GO\s*$", RegexOptions.Multiline | RegexOptions.IgnoreCase).Where(x => x.Trim().Length > 0))
+                    {
                         Execute(connection, transaction, statement);
+                    }
                     Execute(connection, transaction, "UPDATE AppAttributes SET apaValue = @value WHERE apaName = @name", "@value", update.CurrentDBVersion.ToString(), "@name", "DatabaseVersion");
                     transaction.Commit();
                 }
@@ -62,7 +66,9 @@ namespace NetworkManagement.Model
                 command.Transaction = transaction;
                 command.CommandText = sql;
                 for (int i = 0; i < parameters.Length; i += 2)
+                {
                     GhostDBEntities.AddParameter(command, parameters[i], parameters[i + 1]);
+                }
                 return command.ExecuteScalar();
             }
         }
