@@ -12,21 +12,13 @@ using NetworkManagement.Parsing;
 namespace NetworkManagement
 {
     /// <summary>
-    /// The Entity Framework context of the database (container GhostDBEntities): one ObjectSet per
-    /// entity type, and SQL run directly on the store connection for the parsing engine, the SQL
-    /// console and the app-level settings.
+    /// The Entity Framework context of the database (container GhostDBEntities): an ObjectSet for
+    /// each entity set that the code reads, and SQL run directly on the store connection for the
+    /// parsing engine, the SQL console and the app-level settings.
     /// </summary>
     public partial class GhostDBEntities : ObjectContext
     {
         #region Constructors
-
-        /// <summary>
-        /// Uses the connection string named GhostDBEntities in the application configuration.
-        /// </summary>
-        public GhostDBEntities() : base("name=GhostDBEntities", "GhostDBEntities")
-        {
-            ContextOptions.LazyLoadingEnabled = true;
-        }
 
         public GhostDBEntities(string connectionString) : base(connectionString, "GhostDBEntities")
         {
@@ -45,22 +37,16 @@ namespace NetworkManagement
         private ObjectSet<CredentialType> _CredentialTypes;
         public ObjectSet<Device> Devices { get { return _Devices ?? (_Devices = CreateObjectSet<Device>("Devices")); } }
         private ObjectSet<Device> _Devices;
-        public ObjectSet<DeviceAttribute> DeviceAttributes { get { return _DeviceAttributes ?? (_DeviceAttributes = CreateObjectSet<DeviceAttribute>("DeviceAttributes")); } }
-        private ObjectSet<DeviceAttribute> _DeviceAttributes;
         public ObjectSet<DeviceCommandCollection> DeviceCommandCollections { get { return _DeviceCommandCollections ?? (_DeviceCommandCollections = CreateObjectSet<DeviceCommandCollection>("DeviceCommandCollections")); } }
         private ObjectSet<DeviceCommandCollection> _DeviceCommandCollections;
         public ObjectSet<DeviceCredential> DeviceCredentials { get { return _DeviceCredentials ?? (_DeviceCredentials = CreateObjectSet<DeviceCredential>("DeviceCredentials")); } }
         private ObjectSet<DeviceCredential> _DeviceCredentials;
         public ObjectSet<Enclave> Enclaves { get { return _Enclaves ?? (_Enclaves = CreateObjectSet<Enclave>("Enclaves")); } }
         private ObjectSet<Enclave> _Enclaves;
-        public ObjectSet<EnclaveAttribute> EnclaveAttributes { get { return _EnclaveAttributes ?? (_EnclaveAttributes = CreateObjectSet<EnclaveAttribute>("EnclaveAttributes")); } }
-        private ObjectSet<EnclaveAttribute> _EnclaveAttributes;
         public ObjectSet<EnclaveFilter> EnclaveFilters { get { return _EnclaveFilters ?? (_EnclaveFilters = CreateObjectSet<EnclaveFilter>("EnclaveFilters")); } }
         private ObjectSet<EnclaveFilter> _EnclaveFilters;
         public ObjectSet<Interface> Interfaces { get { return _Interfaces ?? (_Interfaces = CreateObjectSet<Interface>("Interfaces")); } }
         private ObjectSet<Interface> _Interfaces;
-        public ObjectSet<IPAddress> IPAddresses { get { return _IPAddresses ?? (_IPAddresses = CreateObjectSet<IPAddress>("IPAddresses")); } }
-        private ObjectSet<IPAddress> _IPAddresses;
         public ObjectSet<Job> Jobs { get { return _Jobs ?? (_Jobs = CreateObjectSet<Job>("Jobs")); } }
         private ObjectSet<Job> _Jobs;
         public ObjectSet<JobCommand> JobCommands { get { return _JobCommands ?? (_JobCommands = CreateObjectSet<JobCommand>("JobCommands")); } }
@@ -73,54 +59,14 @@ namespace NetworkManagement
         private ObjectSet<JobScheduleDevice> _JobScheduleDevices;
         public ObjectSet<JobsDevice> JobsDevices { get { return _JobsDevices ?? (_JobsDevices = CreateObjectSet<JobsDevice>("JobsDevices")); } }
         private ObjectSet<JobsDevice> _JobsDevices;
-        public ObjectSet<Log> Logs { get { return _Logs ?? (_Logs = CreateObjectSet<Log>("Logs")); } }
-        private ObjectSet<Log> _Logs;
         public ObjectSet<Neighbor> Neighbors { get { return _Neighbors ?? (_Neighbors = CreateObjectSet<Neighbor>("Neighbors")); } }
         private ObjectSet<Neighbor> _Neighbors;
         public ObjectSet<Report> Reports { get { return _Reports ?? (_Reports = CreateObjectSet<Report>("Reports")); } }
         private ObjectSet<Report> _Reports;
-        public ObjectSet<Service> Services { get { return _Services ?? (_Services = CreateObjectSet<Service>("Services")); } }
-        private ObjectSet<Service> _Services;
         public ObjectSet<Vendor> Vendors { get { return _Vendors ?? (_Vendors = CreateObjectSet<Vendor>("Vendors")); } }
         private ObjectSet<Vendor> _Vendors;
         public ObjectSet<VendorCommandingParsing> VendorCommandingParsings { get { return _VendorCommandingParsings ?? (_VendorCommandingParsings = CreateObjectSet<VendorCommandingParsing>("VendorCommandingParsings")); } }
         private ObjectSet<VendorCommandingParsing> _VendorCommandingParsings;
-
-        // The entity types that only Device.2.cs names (Device.2.Entities.cs).
-        public ObjectSet<Building> Buildings { get { return _Buildings ?? (_Buildings = CreateObjectSet<Building>("Buildings")); } }
-        private ObjectSet<Building> _Buildings;
-        public ObjectSet<CDP> CDPs { get { return _CDPs ?? (_CDPs = CreateObjectSet<CDP>("CDPs")); } }
-        private ObjectSet<CDP> _CDPs;
-        public ObjectSet<CDPCNeighbor> CDPCNeighbors { get { return _CDPCNeighbors ?? (_CDPCNeighbors = CreateObjectSet<CDPCNeighbor>("CDPCNeighbors")); } }
-        private ObjectSet<CDPCNeighbor> _CDPCNeighbors;
-        public ObjectSet<CDPNeighbor> CDPNeighbors { get { return _CDPNeighbors ?? (_CDPNeighbors = CreateObjectSet<CDPNeighbor>("CDPNeighbors")); } }
-        private ObjectSet<CDPNeighbor> _CDPNeighbors;
-        public ObjectSet<DecisionNode> DecisionNodes { get { return _DecisionNodes ?? (_DecisionNodes = CreateObjectSet<DecisionNode>("DecisionNodes")); } }
-        private ObjectSet<DecisionNode> _DecisionNodes;
-        public ObjectSet<DirectEdge> DirectEdges { get { return _DirectEdges ?? (_DirectEdges = CreateObjectSet<DirectEdge>("DirectEdges")); } }
-        private ObjectSet<DirectEdge> _DirectEdges;
-        public ObjectSet<Discovery> Discoveries { get { return _Discoveries ?? (_Discoveries = CreateObjectSet<Discovery>("Discoveries")); } }
-        private ObjectSet<Discovery> _Discoveries;
-        public ObjectSet<Link> Links { get { return _Links ?? (_Links = CreateObjectSet<Link>("Links")); } }
-        private ObjectSet<Link> _Links;
-        public ObjectSet<MACLearn> MACLearns { get { return _MACLearns ?? (_MACLearns = CreateObjectSet<MACLearn>("MACLearns")); } }
-        private ObjectSet<MACLearn> _MACLearns;
-        public ObjectSet<MatrixScan> MatrixScans { get { return _MatrixScans ?? (_MatrixScans = CreateObjectSet<MatrixScan>("MatrixScans")); } }
-        private ObjectSet<MatrixScan> _MatrixScans;
-        public ObjectSet<MonitorCheck> MonitorChecks { get { return _MonitorChecks ?? (_MonitorChecks = CreateObjectSet<MonitorCheck>("MonitorChecks")); } }
-        private ObjectSet<MonitorCheck> _MonitorChecks;
-        public ObjectSet<Node> Nodes { get { return _Nodes ?? (_Nodes = CreateObjectSet<Node>("Nodes")); } }
-        private ObjectSet<Node> _Nodes;
-        public ObjectSet<Path> Paths { get { return _Paths ?? (_Paths = CreateObjectSet<Path>("Paths")); } }
-        private ObjectSet<Path> _Paths;
-        public ObjectSet<Scan> Scans { get { return _Scans ?? (_Scans = CreateObjectSet<Scan>("Scans")); } }
-        private ObjectSet<Scan> _Scans;
-        public ObjectSet<UtilizationStore> UtilizationStores { get { return _UtilizationStores ?? (_UtilizationStores = CreateObjectSet<UtilizationStore>("UtilizationStores")); } }
-        private ObjectSet<UtilizationStore> _UtilizationStores;
-        public ObjectSet<UtilRuleAssignment> UtilRuleAssignments { get { return _UtilRuleAssignments ?? (_UtilRuleAssignments = CreateObjectSet<UtilRuleAssignment>("UtilRuleAssignments")); } }
-        private ObjectSet<UtilRuleAssignment> _UtilRuleAssignments;
-        public ObjectSet<VLANAssignment> VLANAssignments { get { return _VLANAssignments ?? (_VLANAssignments = CreateObjectSet<VLANAssignment>("VLANAssignments")); } }
-        private ObjectSet<VLANAssignment> _VLANAssignments;
 
         #endregion
 

@@ -49,7 +49,7 @@ namespace NetworkManagement.Parsing
 
             // Writes the device key first so the Devices row exists before child rows look up its
             // key.
-            JobParsing parse = JobParsing.CreateJobParsing(Guid.NewGuid(), false, 0, 0, false, "Device PK", "dbo");
+            JobParsing parse = JobParsing.CreateJobParsing(Guid.NewGuid(), true, 0, 0, false, "Device PK", "dbo");
             parse.jpTableName = "Devices";
             parse.jpColumnName = "dvcID";
             parse.WriteValue = device.dvcID.ToString();
