@@ -111,14 +111,25 @@ namespace Ghost.Dialogs
                     throw new Exception(ViewModels.ApplicationModel.GetErrorMessage("nv1002"));
 
                 // The link gets its key here. It is attached to both the device and the
-                // credential, then registered with the context and saved.
+                // credential, then registered with the context and saved. A link that fails to
+                // save is taken out of the context again, and the list shows it only once saved.
                 DeviceCredential newCrededntial = new DeviceCredential();
                 newCrededntial.dcID = Guid.NewGuid();
                 this._device.DeviceCredentials.Add(newCrededntial);
                 SelectedCredential.DeviceCredentials.Add(newCrededntial);
-                this.DeviceCredentials.Add(SelectedCredential);
                 this._dbmodel.DeviceCredentials.AddObject(newCrededntial);
-                this._dbmodel.SaveChanges();
+                try
+                {
+                    this._dbmodel.SaveChanges();
+                }
+                catch
+                {
+                    this._dbmodel.DeviceCredentials.DeleteObject(newCrededntial);
+                    this._device.DeviceCredentials.Remove(newCrededntial);
+                    SelectedCredential.DeviceCredentials.Remove(newCrededntial);
+                    throw;
+                }
+                this.DeviceCredentials.Add(SelectedCredential);
             }
             catch (Exception ex)
             {

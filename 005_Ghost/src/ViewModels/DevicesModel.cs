@@ -88,13 +88,14 @@ namespace Ghost.ViewModels
         {
             try
             {
-                if (refreshLines || mainmodel.NeighborLines == null)
+                bool placeConnections = refreshLines || mainmodel.NeighborLines == null;
+                if (placeConnections)
                 {
                     mainmodel.NeighborLines = new ObservableCollection<Diagrams.NeighborLine>();
                 }
                 Ghost.Processes.AppLoadProcess process = new Ghost.Processes.AppLoadProcess(mainmodel, false);
                 process.PlaceDevices = true;
-                process.PlaceConnections = refreshLines || mainmodel.NeighborLines == null;
+                process.PlaceConnections = placeConnections;
                 mainmodel.RegisterBackgroundProcess(process);
                 process.Start();
             }

@@ -377,9 +377,9 @@ namespace Ghost.ViewModels
                 bool? result = filter.ShowDialog();
                 if (result == true && result != null)
                 {
-                    // The new filter goes after the existing ones. With three filters it gets
-                    // efOrder 3.
-                    filter.SelectedFilter.efOrder = this.mainmodel.Filters.Count;
+                    // The new filter goes after the existing ones. With filters of efOrder 0, 2
+                    // and 3 it gets efOrder 4; the first filter gets 0.
+                    filter.SelectedFilter.efOrder = this.mainmodel.Filters.Count == 0 ? 0 : this.mainmodel.Filters.Max(x => x.efOrder) + 1;
                     this.mainmodel.SelectedNetwork.EnclaveFilters.Add(filter.SelectedFilter);
                     this.mainmodel.Filters.Add(filter.SelectedFilter);
                     this.mainmodel.Save();

@@ -99,8 +99,9 @@ namespace Ghost.ViewModels
 
                 // Closing the details window always saves the plugin settings, so edits made there
                 // persist without an explicit save.
+                var plugin = mainmodel.SelectedService;
                 serviceWindow.Closed +=
-                    (param0, param1) => { this.SaveServicePlugin(); };
+                    (param0, param1) => { this.SaveServicePlugin(plugin); };
 
                 serviceWindow.Show();
             }
@@ -254,13 +255,14 @@ namespace Ghost.ViewModels
         }
 
         /// <summary>
-        /// Saves the service plugin.
+        /// Saves the service plugin, the selected one unless another is given.
         /// </summary>
-        public void SaveServicePlugin()
+        public void SaveServicePlugin(IServicePlugin plugin = null)
         {
             try
             {
-                if (mainmodel.SelectedService == null)
+                plugin = plugin ?? mainmodel.SelectedService;
+                if (plugin == null)
                     throw new Exception(ApplicationModel.GetErrorMessage("nv1043"));
 
                 if (mainmodel.SelectedNetwork == null)
@@ -268,7 +270,7 @@ namespace Ghost.ViewModels
 
                 var pluginService =
                        this.mainmodel.SelectedNetwork.Services.FirstOrDefault(
-                           x => x.svcPlugInID == mainmodel.SelectedService.ID);
+                           x => x.svcPlugInID == plugin.ID);
                 // Saving needs the network's record for this plugin, which LoadServicePlugIns
                 // creates.
                 if (pluginService == null)
@@ -276,7 +278,7 @@ namespace Ghost.ViewModels
 
                 // Settings are read back from the plugin, written into the selected network, and
                 // then persisted.
-                var networkSvc = mainmodel.SelectedService.GetSettings();
+                var networkSvc = plugin.GetSettings();
                 ServiceNetwork.ApplyChanges(networkSvc, mainmodel.SelectedNetwork);
                 mainmodel.Save(false);
             }

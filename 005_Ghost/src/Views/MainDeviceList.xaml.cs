@@ -87,9 +87,9 @@ namespace Ghost.Views
 
         private void dgvDevices_CellEditEnding_1(object sender, DataGridCellEditEndingEventArgs e)
         {
-            // Saves the whole model as soon as any cell edit ends, whether the edit was committed
-            // or cancelled.
-            this.model.MainModel.Save(false);
+            // Saves the whole model once any cell edit has ended, whether the edit was committed
+            // or cancelled. The save is queued, so a committed value reaches the device first.
+            this.Dispatcher.BeginInvoke(new Action(() => this.model.MainModel.Save(false)));
         }
 
         private void mnuEditCreds_Click_1(object sender, RoutedEventArgs e)
