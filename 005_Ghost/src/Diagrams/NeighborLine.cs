@@ -90,8 +90,10 @@ namespace Ghost.Diagrams
         {
             switch (e.PropertyName)
             {
-               // Moving either end reshapes the arc using its stored size, then moves the label.
+               // Moving or resizing either end reshapes the arc using its stored size, then moves
+               // the label.
                case "X":
+               case "Width":
                             if (sender == deviceA)
                             {
                                 OnPropertyChanged("X");
@@ -107,6 +109,7 @@ namespace Ghost.Diagrams
                         break;
                 
                 case "Y":
+                case "Height":
                             if (sender == deviceA)
                             {
                                 OnPropertyChanged("Y");
@@ -144,7 +147,7 @@ namespace Ghost.Diagrams
 
         public string ConnectionType { get { return connectionType; } }
 
-        public bool AutoHideLabels {get {return autoHideLabels;} set {autoHideLabels = value;  OnPropertyChanged("AutoHideLabels"); OnPropertyChanged("IsVisible");}}
+        public bool AutoHideLabels {get {return autoHideLabels;} set {autoHideLabels = value;  OnPropertyChanged("AutoHideLabels"); OnPropertyChanged("IsLabelVisible");}}
         public bool IsLabelVisible
         {
             get
@@ -169,7 +172,7 @@ namespace Ghost.Diagrams
 
             
         }
-        public bool IsVisible { get { return isVisible; } set { isVisible = value; OnPropertyChanged("IsVisible"); } }
+        public bool IsVisible { get { return isVisible; } set { isVisible = value; OnPropertyChanged("IsVisible"); OnPropertyChanged("IsLabelVisible"); } }
 
         public IShape ShapeA{get {return deviceA;}}
 

@@ -21,7 +21,7 @@ namespace Ghost.Dialogs
         public HelpTree Helptree
         {
             get { return helptree; }
-            set { helptree = value; propertyChanged("Help"); }
+            set { helptree = value; propertyChanged("Helptree"); }
         }
 
         private String search;
@@ -47,14 +47,17 @@ namespace Ghost.Dialogs
                 throw new Exception(ViewModels.ApplicationModel.GetErrorMessage("nv1005"));
             String hstr = CommonLib.Extensions.Strings.OpenFile("",filename);
             CommonLib.Extensions.Strings.Deserialize<HelpTree>(hstr, ref this.helptree);
+            propertyChanged("Helptree");
             FileInfo fi = new FileInfo(filename);
             directory = fi.DirectoryName;
+            this.Closed += (param0, param1) => { if (currentdoc != null) currentdoc.Close(); };
 
             InitializeComponent();
             this.DataContext = this;
         }
 
         private string currentfile;
+        private XpsDocument currentdoc;
 
         private void trvHelp_SelectedItemChanged_1(object sender, RoutedPropertyChangedEventArgs<Object> e)
         {
@@ -68,18 +71,25 @@ namespace Ghost.Dialogs
                     String filename = String.Format("{0}\\{1}", directory, h.Filename);
                     if (!File.Exists(filename))
                         throw new Exception(ViewModels.ApplicationModel.GetErrorMessage("nv1047",filename));
-                    // The XPS package is reopened only when the file changes. Moving between nodes
-                    // of one document just jumps to the node's page.
+                    // The XPS package is reopened only when the file changes, and the one shown
+                    // before is closed. Moving between nodes of one document just jumps to the
+                    // node's page.
                     if (String.IsNullOrEmpty(currentfile) || currentfile !=filename)
                     {
                         XpsDocument doc = new XpsDocument(filename, FileAccess.Read);
                         this.dvHelpDocument.Document = doc.GetFixedDocumentSequence();
+                        if (currentdoc != null)
+                            currentdoc.Close();
+                        currentdoc = doc;
                         currentfile = filename;
                     }
                     this.dvHelpDocument.GoToPage(h.PageNumber);
                 }
                 else
+                {
                     this.dvHelpDocument.Document = null;
+                    currentfile = null;
+                }
             }
             catch (Exception ex)
             {

@@ -162,7 +162,6 @@ namespace Ghost.ViewModels
                     // Blocks this timer thread until the updater exits. Only exit code 0 leads to
                     // the prompt.
                     Process process = System.Diagnostics.Process.Start(String.Format(@"{0}\updater.exe", this.mainmodel.AppLocation), "/justcheck");
-                    process.Start();
                     process.WaitForExit();
 
                     if (process.ExitCode == 0)

@@ -129,8 +129,8 @@ namespace Ghost.Views
 
                 if (device != null)
                 {
-                    svMapViewer.ScrollToVerticalOffset(device.X);
-                    svMapViewer.ScrollToHorizontalOffset(device.Y);
+                    svMapViewer.ScrollToVerticalOffset(device.Y);
+                    svMapViewer.ScrollToHorizontalOffset(device.X);
                 }
             }
             catch { }
