@@ -38,6 +38,7 @@ namespace Ghost.Dialogs
                 // "a\r\n\r\nb" gives "a", "" and "b".
                 string[] commands = this.txtCommands.Text.Split('\n');
                 NetworkManagement.JobCommand jc;
+                var added = new System.Collections.Generic.List<NetworkManagement.JobCommand>();
                 foreach(string command in commands)
                 {
                     jc = new NetworkManagement.JobCommand();
@@ -50,10 +51,23 @@ namespace Ghost.Dialogs
                     // orders 3, 4 and 5.
                     jc.jcOrder = this.model.MainModel.SelectedActivity.JobCommands.Count;
                     this.model.MainModel.SelectedActivity.JobCommands.Add(jc);
+                    added.Add(jc);
                 }
-                // A single save after all commands are added. If it fails, the message is shown
-                // and the dialog stays open.
-                this.model.MainModel.Save(false);
+                // A single save after all commands are added. If it fails, the commands are taken
+                // out again, the message is shown and the dialog stays open.
+                try
+                {
+                    this.model.MainModel.Save(false);
+                }
+                catch
+                {
+                    foreach (var c in added)
+                    {
+                        this.model.MainModel.DBmodel.JobCommands.DeleteObject(c);
+                        this.model.MainModel.SelectedActivity.JobCommands.Remove(c);
+                    }
+                    throw;
+                }
 
                 this.DialogResult = true;
                 this.Close();

@@ -79,6 +79,7 @@ namespace Ghost.Dialogs
                 // The first run starts at once on a background thread because Send blocks until
                 // each reply or timeout.
                 Thread ts = new Thread(new ThreadStart(StartPing));
+                isrunning = true;
                 ts.Start();
             }
             catch (Exception e)
@@ -97,20 +98,22 @@ namespace Ghost.Dialogs
         {
             try
             {
-                isrunning = true;
-
-                System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping();
-                for (int x = 0; x < 3; x++)
+                // isrunning is set by the starter before the thread starts, so a second click
+                // cannot slip in before this run begins.
+                using (System.Net.NetworkInformation.Ping ping = new System.Net.NetworkInformation.Ping())
                 {
-                    // IP is read on each send, so a selection change during a run affects the
-                    // remaining requests.
-                    PingReply pr = ping.Send(IP);
+                    for (int x = 0; x < 3; x++)
+                    {
+                        // IP is read on each send, so a selection change during a run affects the
+                        // remaining requests.
+                        PingReply pr = ping.Send(IP);
 
-                    string Text = string.Format("{0}  {1}ms\r\n", pr.Status, pr.RoundtripTime);
+                        string Text = string.Format("{0}  {1}ms\r\n", pr.Status, pr.RoundtripTime);
 
-                    // Controls can only be touched on the UI thread; Text is a per-iteration
-                    // local, so each lambda appends its own line.
-                    dispatcher.Invoke((Action)(() => txtPingResults.Text += Text));
+                        // Controls can only be touched on the UI thread; Text is a per-iteration
+                        // local, so each lambda appends its own line.
+                        dispatcher.Invoke((Action)(() => txtPingResults.Text += Text));
+                    }
                 }
             }
             catch (Exception e)
@@ -154,6 +157,7 @@ namespace Ghost.Dialogs
             if (!string.IsNullOrEmpty(this.IP) && !this.isrunning)
             {
                 Thread ts = new Thread(new ThreadStart(StartPing));
+                isrunning = true;
                 ts.Start();
             }
         }

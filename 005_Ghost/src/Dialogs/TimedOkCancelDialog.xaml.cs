@@ -79,6 +79,8 @@ namespace Ghost.Dialogs
             this.t = new System.Timers.Timer(1000);
             this.t.Elapsed += new System.Timers.ElapsedEventHandler(t_Elapsed);
             this.t.Enabled = true;
+            // However the dialog is closed, the timer goes with it.
+            this.Closed += (param0, param1) => { this.t.Dispose(); };
         }
 
         /// <summary>

@@ -46,7 +46,8 @@ namespace Ghost.Processes
                 if (PlaceConnections)
                 {
                     this.Status = "Creating diagram connections";
-                    this.TotalIterations = mainmodel.Neighbors.Count();
+                    // One step for each neighbor and one more for the step after the loop.
+                    this.TotalIterations = mainmodel.Neighbors.Count() + 1;
                     this.CurrentIteration = 0;
                     foreach (Neighbor n in mainmodel.Neighbors)
                     {

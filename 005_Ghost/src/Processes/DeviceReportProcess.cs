@@ -49,7 +49,15 @@ namespace Ghost.Processes
                     if (bw.CancellationPending)
                         break;
 
-                    DeviceReports.Add(new DeviceReport(device, reports));
+                    // A device whose report fails is noted in Errors, and the next device is built.
+                    try
+                    {
+                        DeviceReports.Add(new DeviceReport(device, reports));
+                    }
+                    catch (Exception ex)
+                    {
+                        Errors.Add(ex.Message);
+                    }
 
                     this.Status = String.Format("Report for {0} finished", device.Name);
                     UpdateIteration();
@@ -57,7 +65,7 @@ namespace Ghost.Processes
             }
             catch (Exception ex)
             {
-                // One failing device ends the loop, so the devices after it get no report.
+                // Only a failure outside a single device's report ends the loop.
                 Errors.Add(ex.Message);
             }
          

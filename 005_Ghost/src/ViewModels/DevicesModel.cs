@@ -272,12 +272,13 @@ namespace Ghost.ViewModels
             bool? result = sf.ShowDialog();
             if (result.GetValueOrDefault() && result.HasValue)
             {
+                // The layout transform, such as zoom, is removed so the bitmap is rendered at the
+                // surface's untransformed size. It is put back afterwards, also when the export
+                // fails.
+                Transform orginalTransform = surface.LayoutTransform;
                 try
                 {
                     string path = sf.FileName;
-                    // The layout transform, such as zoom, is removed so the bitmap is rendered at
-                    // the surface's untransformed size. It is put back after the file is written.
-                    Transform orginalTransform = surface.LayoutTransform;
                     surface.LayoutTransform = null;
                     // Measure and Arrange at the actual size must run before Render, so the bitmap
                     // captures an up-to-date layout.
@@ -302,7 +303,6 @@ namespace Ghost.ViewModels
                         encoder.Frames.Add(BitmapFrame.Create(renderBitmap));
                         encoder.Save(fileStream);
                     }
-                    surface.LayoutTransform = orginalTransform;
                 }
                 catch (OutOfMemoryException)
                 {
@@ -311,6 +311,10 @@ namespace Ghost.ViewModels
                 catch (Exception e)
                 {
                     mainmodel.Log(e, true);
+                }
+                finally
+                {
+                    surface.LayoutTransform = orginalTransform;
                 }
             }
         }
