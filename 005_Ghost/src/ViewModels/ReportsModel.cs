@@ -355,21 +355,28 @@ namespace Ghost.ViewModels
                 if (saveLocation.ShowDialog().GetValueOrDefault() == true)
                 {
                     var ds = new System.Data.DataSet();
-                    // Reports without results are left out, so the workbook has one table for each
-                    // report that has been run.
-                    foreach (
-                        var report in
-                            this.mainmodel.Reports.Where(x => (allReports || x.IsSelected) && x.Results != null))
+                    try
                     {
-                        ds.Tables.Add(report.Results);
-                    }
+                        // Reports without results are left out, so the workbook has one table for
+                        // each report that has been run.
+                        foreach (
+                            var report in
+                                this.mainmodel.Reports.Where(x => (allReports || x.IsSelected) && x.Results != null))
+                        {
+                            ds.Tables.Add(report.Results);
+                        }
 
-                    Spreadsheet.ExportDSToExcel(ds, saveLocation.FileName);
-                    // A DataTable can belong to only one DataSet. Detaching the report tables here
-                    // lets the same Results be added to a later export.
-                    while (ds.Tables.Count > 0)
+                        Spreadsheet.ExportDSToExcel(ds, saveLocation.FileName);
+                    }
+                    finally
                     {
-                        ds.Tables.Remove( ds.Tables[0]);
+                        // A DataTable can belong to only one DataSet. Detaching the report tables
+                        // here, also after a failed export, lets the same Results be added to a
+                        // later export.
+                        while (ds.Tables.Count > 0)
+                        {
+                            ds.Tables.Remove( ds.Tables[0]);
+                        }
                     }
                 }
             }
