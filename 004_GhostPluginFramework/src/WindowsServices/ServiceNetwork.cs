@@ -159,6 +159,8 @@ namespace GhostPluginFramework.WindowsServices
 
             serviceDevice.Name = device.Name;
             serviceDevice.ID = device.dvcID;
+            // The field is set, not Status, so the copy does not mark the device as changed.
+            serviceDevice.status = (MonitorStatus)device.MonitoringStatus;
             // Copied into a new list so later changes to this list do not touch the source
             // collection.
             serviceDevice.IPAddresses = new List<string>(device.GetAllIPAddresses());
@@ -172,8 +174,8 @@ namespace GhostPluginFramework.WindowsServices
         }
 
         /// <summary>
-        /// Status is always written, so a device whose Status was never set pushes NOTMONITORING
-        /// (0) onto the stored device.
+        /// Status is always written. CreateServiceDevice copies the stored status in, so such a
+        /// device whose Status was never set writes back the status it was read with.
         /// </summary>
         public static void ApplyChanges(ServiceDevice serviceDevice, Device device)
         {
