@@ -555,7 +555,11 @@ namespace SyslogPlugin
                                 // loop, but the socket closes only after the next receive.
                                 if (syslogFileCache.Count < MAX_CACHE_SIZE)
                                 {
-                                    syslogFileCache.Add(log);
+                                    // WriteCache, also run on the UI thread, takes the same lock.
+                                    lock (syslogFileCache)
+                                    {
+                                        syslogFileCache.Add(log);
+                                    }
                                 }
                                 else
                                 {
@@ -636,18 +640,22 @@ namespace SyslogPlugin
                     latestFile = new FileInfo(string.Format("{0}\\NetENV_Syslog_{1}.log", LogDirectory, DateTime.Now.ToString("yyyyMMddHHmmss")));
                 }
 
-                var currentFile = new FileStream(latestFile.FullName, FileMode.Append);
-                using (TextWriter streamWriter = new StreamWriter(currentFile))
+                // Locked so the listener thread adds no message between the write and the clear.
+                lock (syslogFileCache)
                 {
-                    foreach (var log in syslogFileCache)
+                    var currentFile = new FileStream(latestFile.FullName, FileMode.Append);
+                    using (TextWriter streamWriter = new StreamWriter(currentFile))
                     {
-                        streamWriter.WriteLine(log);
+                        foreach (var log in syslogFileCache)
+                        {
+                            streamWriter.WriteLine(log);
+                        }
                     }
-                }
 
-                // Cleared only after a successful write; if the write fails the messages stay and
-                // are retried on the next flush.
-                syslogFileCache.Clear();
+                    // Cleared only after a successful write; if the write fails the messages stay
+                    // and are retried on the next flush.
+                    syslogFileCache.Clear();
+                }
             }
             catch (Exception ex)
             {
