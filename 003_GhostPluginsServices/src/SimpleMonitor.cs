@@ -311,13 +311,16 @@ namespace Ghost.Plugins.Services
                 lock (monitoringDevices)
                 {
                     // Replaces rather than clears the collection so the view rebinds through the
-                    // MonitoringDevices change notification.
-                    MonitoringDevices = new ObservableCollection<MonitorDevice>();
+                    // MonitoringDevices change notification. It is filled before it replaces the
+                    // old one, so RunService never sees it half filled.
+                    var devices = new ObservableCollection<MonitorDevice>();
 
                     foreach (ServiceDevice d in settings.Devices)
                     {
-                        MonitoringDevices.Add(new MonitorDevice(d));
+                        devices.Add(new MonitorDevice(d));
                     }
+
+                    MonitoringDevices = devices;
                 }
             }
             catch (Exception e)
