@@ -71,6 +71,8 @@ namespace SyslogPlugin
                     }
                 }
             }
+            // The bracketed number is the priority, facility * 8 + severity; keep the facility.
+            facility /= 8;
             sourceip = ipsource;
             // This is the local arrival time, kept apart from the device's own LogDate text.
             serverdate = DateTime.Now;
