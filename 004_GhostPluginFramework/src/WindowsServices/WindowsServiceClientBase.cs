@@ -21,6 +21,8 @@ namespace GhostPluginFramework.WindowsServices {
         protected int major;
         protected int minor;
         protected int requiredTier;
+        // Counts polling threads started; an older thread ends once a newer one has started.
+        private volatile int refreshRound;
 
         public WindowsServiceClientBase(Guid id, string name, string description, int major,
                                                                 int minor, int requiredTier)
@@ -131,9 +133,10 @@ namespace GhostPluginFramework.WindowsServices {
         
         protected void ContinousRefresh()
         {
+            int round = ++this.refreshRound;
             Thread devicePublishingThread = new Thread(() =>
                 {
-                    while (Status == ServiceStatus.Running)
+                    while (Status == ServiceStatus.Running && round == this.refreshRound)
                     {
                         // Without a host, the round publishes nothing but the loop keeps going.
                         if (this.host != null)
