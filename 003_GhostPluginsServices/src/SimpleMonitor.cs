@@ -249,13 +249,15 @@ namespace Ghost.Plugins.Services
 
         public void Start()
         {
+            // Checked before the try, so a refused Start leaves a running or starting service as
+            // it is.
+            if (Status != ServiceStatus.Stopped)
+            {
+                throw new Exception("Cannot start service, it is not in a stopped state.");
+            }
+
             try
             {
-                if (Status != ServiceStatus.Stopped)
-                {
-                    throw new Exception("Cannot start service, it is not in a stopped state.");
-                }
-
                 // Refuses to start with nothing to watch, so a running service always has at least
                 // one selected device when it starts.
                 if (this.monitoringDevices.Count(x => x.IsMonitored) == 0)
@@ -341,6 +343,10 @@ namespace Ghost.Plugins.Services
             catch (PingException)
             {
                 // Discard PingExceptions and return false;
+            }
+            finally
+            {
+                pinger.Dispose();
             }
             return pingable;
         }
