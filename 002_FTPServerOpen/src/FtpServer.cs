@@ -244,9 +244,12 @@ namespace FTPServerOpen
             _listening = false;
             if (_activeConnections != null)
             {
-                foreach (var c in _activeConnections)
+                lock (_activeConnections)
                 {
-                    c.Dispose();
+                    foreach (var c in _activeConnections)
+                    {
+                        c.Dispose();
+                    }
                 }
             }
 
@@ -273,7 +276,11 @@ namespace FTPServerOpen
             this.HostIPaddress = settings.GetAttributeValue(Name + ":ServerIP");
             this.User.Name = settings.GetAttributeValue(Name + ":Username");
             this.User.Password = settings.GetAttributeValue(Name + ":Password");
-            bool.TryParse(settings.GetAttributeValue(Name + ":AllowAnonymous"), out m_AllowAnonymous);
+            bool allowAnonymous;
+            if (bool.TryParse(settings.GetAttributeValue(Name + ":AllowAnonymous"), out allowAnonymous))
+            {
+                m_AllowAnonymous = allowAnonymous;
+            }
             allowAllHosts = false;
             lock (host)
             {
@@ -410,8 +417,19 @@ namespace FTPServerOpen
                 _listener.BeginAcceptTcpClient(HandleAcceptTcpClient, _listener);
                 TcpClient client = _listener.EndAcceptTcpClient(result);
                 ClientConnection connection = new ClientConnection(client, this);
-                _activeConnections.Add(connection);
-                ThreadPool.QueueUserWorkItem(connection.HandleClient, client);
+                lock (_activeConnections)
+                {
+                    _activeConnections.Add(connection);
+                }
+                // A finished connection leaves the list.
+                ThreadPool.QueueUserWorkItem(state =>
+                {
+                    connection.HandleClient(state);
+                    lock (_activeConnections)
+                    {
+                        _activeConnections.Remove(connection);
+                    }
+                }, client);
             }
         }
 
@@ -429,10 +447,13 @@ namespace FTPServerOpen
                     Stop();
                     if (_activeConnections != null)
                     {
-                        foreach (ClientConnection c in _activeConnections)
+                        lock (_activeConnections)
                         {
-                            
-                            c.Dispose();
+                            foreach (ClientConnection c in _activeConnections)
+                            {
+                                
+                                c.Dispose();
+                            }
                         }
                     }
                 }
