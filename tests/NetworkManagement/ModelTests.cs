@@ -138,6 +138,7 @@ namespace Ghost.Tests.NetworkManagement
             var device = NewDevice("10.0.0.1", "core1");
             device.SetAttribute("Ping:Timeout", 2);
             device.SetAttribute("X", 10);
+            device.MonitoringStatus = global::NetworkManagement.Model.MonitorStatus.UP;
             network.Devices.Add(device);
 
             var sent = ServiceNetwork.CreateServiceNetwork(network, "Ping");
@@ -153,6 +154,7 @@ namespace Ghost.Tests.NetworkManagement
             Assert.Equal("core1", serviceDevice.Name);
             Assert.Equal(new[] { "10.0.0.1" }, serviceDevice.IPAddresses);
             Assert.Equal(new[] { "Ping:Timeout" }, serviceDevice.Attributes.Select(a => a.Name));
+            Assert.Equal(global::GhostPluginFramework.MonitorStatus.UP, serviceDevice.Status);
 
             received.ClearPendingChanges();
             serviceDevice.SetAttributeValue("Ping:Timeout", "2");
