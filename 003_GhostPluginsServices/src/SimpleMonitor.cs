@@ -249,13 +249,15 @@ namespace Ghost.Plugins.Services
 
         public void Start()
         {
+            // Checked before the try, so a refused Start leaves a running or starting service as
+            // it is.
+            if (Status != ServiceStatus.Stopped)
+            {
+                throw new Exception("Cannot start service, it is not in a stopped state.");
+            }
+
             try
             {
-                if (Status != ServiceStatus.Stopped)
-                {
-                    throw new Exception("Cannot start service, it is not in a stopped state.");
-                }
-
                 // Refuses to start with nothing to watch, so a running service always has at least
                 // one selected device when it starts.
                 if (this.monitoringDevices.Count(x => x.IsMonitored) == 0)
@@ -311,13 +313,16 @@ namespace Ghost.Plugins.Services
                 lock (monitoringDevices)
                 {
                     // Replaces rather than clears the collection so the view rebinds through the
-                    // MonitoringDevices change notification.
-                    MonitoringDevices = new ObservableCollection<MonitorDevice>();
+                    // MonitoringDevices change notification. It is filled before it replaces the
+                    // old one, so RunService never sees it half filled.
+                    var devices = new ObservableCollection<MonitorDevice>();
 
                     foreach (ServiceDevice d in settings.Devices)
                     {
-                        MonitoringDevices.Add(new MonitorDevice(d));
+                        devices.Add(new MonitorDevice(d));
                     }
+
+                    MonitoringDevices = devices;
                 }
             }
             catch (Exception e)
@@ -338,6 +343,10 @@ namespace Ghost.Plugins.Services
             catch (PingException)
             {
                 // Discard PingExceptions and return false;
+            }
+            finally
+            {
+                pinger.Dispose();
             }
             return pingable;
         }
