@@ -118,6 +118,12 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal(1, BitConverter.ToInt64(bytes, 12 + 16));
             using (var reopened = new TimeSeriesDatabase(file))
                 Assert.True(reopened.ContainsSeries(id));
+            using (var db = TimeSeriesDatabase.Create(file, 3, 8))
+            {
+                db.AddSeries(id);
+                db.AddRecord(id, BitConverter.GetBytes(7L));
+            }
+            Assert.Equal(7, BitConverter.ToInt64(File.ReadAllBytes(file), 12 + 24 + 8));
         }
 
         [Fact]

@@ -252,27 +252,29 @@ namespace CommonLib.IO
 
                     bw.Close();
                 }
-            }
 
-            seriesList.Add(s);
-            currentSeries = s;
+                seriesList.Add(s);
+                currentSeries = s;
+            }
         }
 
         public void Dispose()
         {
-            // Only signals the writer; records still buffered may be written during its final pass
-            // or not at all.
+            // Signals the writer and waits for it; it writes any records still buffered before it
+            // ends.
             this.cancelBackgroundWriter = true;
+            backgroundThread.Join();
         }
 
         private void BackgroundDataWriter()
         {
-            while (!this.cancelBackgroundWriter)
+            while (!this.cancelBackgroundWriter || this._buffer.Count > 0)
             {
                 if (this._buffer.Count > 0)
                 {
                     //go through the buffers and add the records to the series'
                     lock (_buffer)
+                    lock (this.seriesList)
                     {
                         foreach (var rec in _buffer)
                         {
