@@ -219,6 +219,10 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal(12, value(bits(5).Add(bits(7))));
             Assert.Equal(2, value(bits(7).Subtract(bits(5))));
             Assert.Equal(9, value(bits(12).Subtract(bits(3))));
+            var three = new BitArray(new[] { true, true });
+            Assert.Equal(15, value(bits(12).Add(three)));
+            Assert.Equal(9, value(bits(12).Subtract(three)));
+            Assert.Equal(new[] { true, true }, three.Cast<bool>());
         }
 
         [Fact]

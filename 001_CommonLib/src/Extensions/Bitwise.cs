@@ -18,10 +18,10 @@ namespace CommonLib.Extensions
         {
             // The result takes valueA's length, and any extra high bits in valueB are ignored.
             BitArray subtracted = new BitArray(valueA.Length);
+            // Padding and Not() work on a copy, so the caller's valueB stays as it was.
+            valueB = new BitArray(valueB);
             // make the lengths of the bits the same length by padding.
             if (valueA.Length > valueB.Length) valueB.Length = valueA.Length;
-            // Not() inverts valueB in place, so the caller's valueB is changed too, as it is by
-            // the padding above.
             var flipped = valueB.Not(); // get the inverted BitArray
             // valueA + ~valueB + 1: the first carry in is the +1 of the two's complement.
             var borrow = true;
@@ -53,6 +53,7 @@ namespace CommonLib.Extensions
             // The result takes valueA's length; a carry out of the top bit is lost, so the sum
             // wraps.
             BitArray added = new BitArray(valueA.Length);
+            valueB = new BitArray(valueB);
             // make the lengths of the bits the same length by padding.
             if (valueA.Length > valueB.Length) valueB.Length = valueA.Length;
             var carry = false;
