@@ -46,6 +46,10 @@ namespace Ghost.Tests.CommonLib
             var table = new CSVQuery().ExecuteQuery("SELECT name, SUM(size) AS total, COUNT(size) AS n FROM " + file + " GROUP BY name ORDER BY total DESC");
             Assert.Equal(new[] { "name", "total", "n" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new[] { "c:10:1", "b:5:2", "a:5:1" }, table.Rows.Cast<DataRow>().Select(r => string.Format("{0}:{1}:{2}", r[0], r[1], r[2])));
+            var spaced = Path.Combine(dir, "my data.csv");
+            File.WriteAllText(spaced, "my col,size\na,1\nb,2\n");
+            var ordered = new CSVQuery().ExecuteQuery("SELECT [my col], size FROM \"" + spaced + "\" ORDER BY [my col] DESC");
+            Assert.Equal(new object[] { "b", "a" }, ordered.Rows.Cast<DataRow>().Select(r => r[0]));
         }
 
         [Fact]

@@ -94,14 +94,14 @@ namespace CommonLib.IO
                     // names may contain commas.
                     foreach(string clause in Strings.Split(orderBy.Groups[1].Value,',',"[", "]"))
                     {
-                        Match orderbyM = Regex.Match(clause, @"(\S+)( +(DESC|ASC))?", RegexOptions.IgnoreCase);
+                        Match orderbyM = Regex.Match(clause, @"(\[[^\]]+\]|\S+)( +(DESC|ASC))?", RegexOptions.IgnoreCase);
                         if (!orderbyM.Success)
                         {
                             throw new Exception(String.Format("Invalid value in Order By Clause: '{0}'", clause));
                         }
 
                         /** match the referenced field in the order by to the fields in the select clause */
-                        Field field = Fields.FirstOrDefault(x => x.Alias.ToLower() == orderbyM.Groups[1].Value.ToLower());
+                        Field field = Fields.FirstOrDefault(x => x.Alias.ToLower() == orderbyM.Groups[1].Value.Trim('[', ']').ToLower());
                         if (field == null)
                         {
                             throw new Exception(String.Format("Field in order by clauses references a field named '{0}', which is not found in the select clause.", orderbyM.Groups[1].Value));
