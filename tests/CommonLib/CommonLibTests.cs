@@ -30,6 +30,7 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal("x:y", args["mode"]);
             Assert.Equal("3", args["level"]);
             Assert.Null(args["stray"]);
+            Assert.Equal(@"C:\logs\a.txt", new Arguments(new[] { "-path", @"C:\logs\a.txt" })["path"]);
         }
 
         private string Csv(string text)

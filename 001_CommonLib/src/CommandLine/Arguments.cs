@@ -68,9 +68,10 @@ namespace CommonLib.CommandLine
         public Arguments(string[] Args)
         {
             Parameters = new StringDictionary();
-            // Splits off a leading "-", "--" or "/" and the first "=" or ":"; with a count of 3,
-            // "/a:b:c" gives "", "a", "b:c", so later colons stay in the value.
-            Regex Splitter = new Regex(@"^-{1,2}|^/|=|:",
+            // Splits off a leading "-", "--" or "/" and, after such a switch only, the first "=" or
+            // ":"; with a count of 3, "/a:b:c" gives "", "a", "b:c", so later colons stay in the
+            // value, and a separate value such as "C:\x" stays whole.
+            Regex Splitter = new Regex(@"^-{1,2}|^/|(?<=^[-/][^=:]*)[=:]",
                 RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
             // Strips one optional quote at each end; the ends need not match, so "'x" also becomes
