@@ -99,6 +99,10 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal("1,x", lines[1]);
             Assert.StartsWith("INFO\tTest\thello world\t", lines[2]);
             Assert.Throws<Exception>(() => new FileLogger(Path.Combine(dir, "missing"), "app", 1, 2));
+            Thread.Sleep(1100);
+            using (var logger = new FileLogger(dir, "app", 1, 1, 0))
+                logger.Log(new object[] { new string('z', 1000001) });
+            Assert.Single(Directory.GetFiles(dir, "app_*"));
         }
 
         [Fact]

@@ -162,6 +162,11 @@ namespace CommonLib.IO
                 if (fi.Exists && fi.Length > maxfilesize)
                 {
                     fi.MoveTo(String.Format("{0}\\{1}_{2}.log", outputdir, basefilename,DateTime.Now.ToString("yyyyMMddHHmmss")));
+                    // The newest maxLogFiles rotated files are kept, as in the constructor.
+                    foreach (var old in new DirectoryInfo(outputdir).GetFiles().Where(x => x.Name.Contains(basefilename + "_")).OrderByDescending(x => x.Name).Skip(maxLogFiles))
+                    {
+                        old.Delete();
+                    }
                 }
                 
                 buffer.Clear();
