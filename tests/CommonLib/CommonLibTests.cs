@@ -192,6 +192,7 @@ namespace Ghost.Tests.CommonLib
             Assert.Throws<Exception>(() => "a,(b".Split(',', "(", ")"));
             Assert.Equal("5d41402abc4b2a76b9719d911017c592", "hello".MD5Hash());
             Assert.Equal("5d41402a-bc4b-2a76-b971-9d911017c592", "hello".GUIDHash());
+            Assert.NotEqual("\u00e9".MD5Hash(), "\u00e8".MD5Hash());
             var file = Path.Combine(dir, "text.txt");
             "one".WriteFile(file);
             "two".WriteFile(file, true);

@@ -103,9 +103,9 @@ namespace CommonLib.Extensions
             MD5 md5Hasher = MD5.Create();
 
             // Convert the input string to a byte array and compute the hash.
-            Byte[] data = Encoding.ASCII.GetBytes(input);
-            // ASCII turns every non-ASCII character into '?', so different inputs can share a
-            // hash.
+            Byte[] data = Encoding.UTF8.GetBytes(input);
+            // UTF-8 gives ASCII text the same bytes as ASCII, so its hash stays the same, and
+            // gives every other character bytes of its own.
             Byte[] hash = md5Hasher.ComputeHash(data);
 
             // Create a new Stringbuilder to collect the bytes
