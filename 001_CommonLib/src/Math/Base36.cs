@@ -24,14 +24,14 @@ namespace CommonLib.Math
 
             char[] clistarr = CharList.ToCharArray();
             var result = new Stack<char>();
-            // Zero never enters the loop, so Encode(0) returns an empty string rather than "0".
-            while (input != 0)
+            // The loop runs at least once, so Encode(0) returns "0".
+            do
             {
                 // Digits come out least significant first; the stack reverses them, e.g. 71 gives
                 // 1 then 1, read back as "1z".
                 result.Push(clistarr[input % 36]);
                 input /= 36;
-            }
+            } while (input != 0);
             return new string(result.ToArray());
         }
 
@@ -48,8 +48,9 @@ namespace CommonLib.Math
             int pos = 0;
             foreach (char c in reversed)
             {
-                // A character outside the symbol list yields IndexOf -1 and subtracts from the
-                // total instead of failing.
+                // A character outside the symbol list (IndexOf -1) is refused.
+                if (CharList.IndexOf(c) < 0)
+                    throw new ArgumentException("input contains a character that is not base36", "input");
                 result += CharList.IndexOf(c) * (long)System.Math.Pow(36, pos);
                 pos++;
             }
