@@ -28,7 +28,7 @@ namespace CommonLib.Math
             do
             {
                 // Digits come out least significant first; the stack reverses them, e.g. 71 gives
-                // 1 then 1, read back as "1z".
+                // z then 1, read back as "1z".
                 result.Push(clistarr[input % 36]);
                 input /= 36;
             } while (input != 0);
