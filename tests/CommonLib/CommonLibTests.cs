@@ -30,6 +30,7 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal("x:y", args["mode"]);
             Assert.Equal("3", args["level"]);
             Assert.Null(args["stray"]);
+            Assert.Equal(@"C:\logs\a.txt", new Arguments(new[] { "-path", @"C:\logs\a.txt" })["path"]);
         }
 
         private string Csv(string text)
@@ -46,6 +47,10 @@ namespace Ghost.Tests.CommonLib
             var table = new CSVQuery().ExecuteQuery("SELECT name, SUM(size) AS total, COUNT(size) AS n FROM " + file + " GROUP BY name ORDER BY total DESC");
             Assert.Equal(new[] { "name", "total", "n" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new[] { "c:10:1", "b:5:2", "a:5:1" }, table.Rows.Cast<DataRow>().Select(r => string.Format("{0}:{1}:{2}", r[0], r[1], r[2])));
+            var spaced = Path.Combine(dir, "my data.csv");
+            File.WriteAllText(spaced, "my col,size\na,1\nb,2\n");
+            var ordered = new CSVQuery().ExecuteQuery("SELECT [my col], size FROM \"" + spaced + "\" ORDER BY [my col] DESC");
+            Assert.Equal(new object[] { "b", "a" }, ordered.Rows.Cast<DataRow>().Select(r => r[0]));
         }
 
         [Fact]
@@ -94,6 +99,10 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal("1,x", lines[1]);
             Assert.StartsWith("INFO\tTest\thello world\t", lines[2]);
             Assert.Throws<Exception>(() => new FileLogger(Path.Combine(dir, "missing"), "app", 1, 2));
+            Thread.Sleep(1100);
+            using (var logger = new FileLogger(dir, "app", 1, 1, 0))
+                logger.Log(new object[] { new string('z', 1000001) });
+            Assert.Single(Directory.GetFiles(dir, "app_*"));
         }
 
         [Fact]
@@ -118,6 +127,12 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal(1, BitConverter.ToInt64(bytes, 12 + 16));
             using (var reopened = new TimeSeriesDatabase(file))
                 Assert.True(reopened.ContainsSeries(id));
+            using (var db = TimeSeriesDatabase.Create(file, 3, 8))
+            {
+                db.AddSeries(id);
+                db.AddRecord(id, BitConverter.GetBytes(7L));
+            }
+            Assert.Equal(7, BitConverter.ToInt64(File.ReadAllBytes(file), 12 + 24 + 8));
         }
 
         [Fact]
@@ -177,6 +192,7 @@ namespace Ghost.Tests.CommonLib
             Assert.Throws<Exception>(() => "a,(b".Split(',', "(", ")"));
             Assert.Equal("5d41402abc4b2a76b9719d911017c592", "hello".MD5Hash());
             Assert.Equal("5d41402a-bc4b-2a76-b971-9d911017c592", "hello".GUIDHash());
+            Assert.NotEqual("\u00e9".MD5Hash(), "\u00e8".MD5Hash());
             var file = Path.Combine(dir, "text.txt");
             "one".WriteFile(file);
             "two".WriteFile(file, true);
@@ -213,6 +229,10 @@ namespace Ghost.Tests.CommonLib
             Assert.Equal(12, value(bits(5).Add(bits(7))));
             Assert.Equal(2, value(bits(7).Subtract(bits(5))));
             Assert.Equal(9, value(bits(12).Subtract(bits(3))));
+            var three = new BitArray(new[] { true, true });
+            Assert.Equal(15, value(bits(12).Add(three)));
+            Assert.Equal(9, value(bits(12).Subtract(three)));
+            Assert.Equal(new[] { true, true }, three.Cast<bool>());
         }
 
         [Fact]
