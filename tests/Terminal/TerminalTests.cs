@@ -221,6 +221,7 @@ namespace Ghost.Tests.Terminal
                 @ver = send('show version');
                 @re = 'Processor board ID (\S+)';
                 @serial = match(@ver, @re, 1);
+                @board = match(@ver, 'Processor board ID (\S+)', 1);
                 @host = @device.hostname;
                 ifmatch(@ver, 'Cisco IOS Software') { @route = send('show ip route'); }
                 ifmatch(@ver, 'Adaptive Security Appliance') { @pager = send('terminal pager 0'); }
@@ -240,6 +241,8 @@ namespace Ghost.Tests.Terminal
             finally { ssh.Disconnect(); }
 
             Assert.Equal("LAB-R1 FTX1840ALBY", root.Children.Last().Value);
+            // a regex argument written in place, with a capture group of its own
+            Assert.Equal("FTX1840ALBY", root.Children.Single(x => x.Name == "@board").Value);
             Assert.Contains("Gateway of last resort is 127.0.0.1", output);
             Assert.DoesNotContain("terminal pager", output);
             Assert.Contains("GigabitEthernet0/0=10.10.1.1 GigabitEthernet0/1=10.10.2.1 Serial0/0/0=172.16.1.1 Loopback0=10.255.0.1 ", output);

@@ -263,7 +263,7 @@ namespace NetworkManagement.Terminal.Scripting
             else
             {
                 // Parse commads.
-                var match = Regex.Match(command, @"(\w+)\(([^\)]+)\)");
+                var match = Regex.Match(command, @"(\w+)\(([\s\S]+)\)");
                 if (match.Success)
                 {
                     switch (match.Groups[1].Value.ToLower())

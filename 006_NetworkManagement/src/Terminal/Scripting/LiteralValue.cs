@@ -9,7 +9,7 @@ namespace NetworkManagement.Terminal.Scripting
         {
             this.Value = value.Trim();
             this.Text = this.Value;
-            if (value.StartsWith("'") && value.EndsWith("'"))
+            if (this.Value.StartsWith("'") && this.Value.EndsWith("'"))
             {
                 this.Value = this.Value.Substring(1, this.Value.Length -2);
             }
