@@ -48,6 +48,7 @@ namespace NetworkManagement.Terminal
         private bool useEmulation;
         private static List<SqlCeParameter> deviceCommandCollectionParams; // Only used in this class, no need to waste CPU on creating parameters each time
         private List<Log> logCache;
+        private readonly object progressLock = new object();
         #endregion
         #region Properties
         public string OutputFolder
@@ -350,8 +351,9 @@ namespace NetworkManagement.Terminal
                     credential.Credential.CredentialTypeReference.Load();
                 }
             }
-            // The progress total counts the selected devices.
-            TotalIterations = devices.Where(x => x.IsCurrentSelectedActivity).Count(); 
+            // The progress total counts the selected devices that are assigned to the job, the
+            // ones bw_DoWork queues.
+            TotalIterations = devices.Where(x => x.IsCurrentSelectedActivity && runningJob.JobsDevices.Any(j => j.jdDeviceID == x.dvcID)).Count(); 
             // Start the background processing
             bw.DoWork += bw_DoWork;
             bw.RunWorkerAsync();
@@ -376,7 +378,8 @@ namespace NetworkManagement.Terminal
                 // RunDiscovery blocks on this semaphore, so at most this many devices run
                 // together.
                 sem = new Semaphore(maxThreads, maxThreads);
-                finished = new ManualResetEvent(false);
+                // With no device to queue, nothing would set the event, so it starts set.
+                finished = new ManualResetEvent(TotalIterations == 0);
                 // Build a list of known IP addresses
                 knownIPaddresses = new List<string>();
                 // All devices' addresses are collected, selected or not, so neighbours already in
@@ -567,8 +570,9 @@ namespace NetworkManagement.Terminal
                     {
                         foreach (IPAddress ip in i.IPAddresses)
                         {
-                            if (!knownIPaddresses.Contains(ip.ipIPAddress))
-                                knownIPaddresses.Add(ip.ipIPAddress);
+                            lock (knownIPaddresses)
+                                if (!knownIPaddresses.Contains(ip.ipIPAddress))
+                                    knownIPaddresses.Add(ip.ipIPAddress);
                         }
                     }
                     // Harvest Neighbor information
@@ -613,8 +617,9 @@ namespace NetworkManagement.Terminal
                         {
                             foreach (IPAddress ip in i.IPAddresses)
                             {
-                                if (!knownIPaddresses.Contains(ip.ipIPAddress))
-                                    knownIPaddresses.Add(ip.ipIPAddress);
+                                lock (knownIPaddresses)
+                                    if (!knownIPaddresses.Contains(ip.ipIPAddress))
+                                        knownIPaddresses.Add(ip.ipIPAddress);
                             }
                         }
                         // Harvest Neighbor information
@@ -716,7 +721,7 @@ namespace NetworkManagement.Terminal
             finally
             {
                 // Free memory
-                lock (Status)
+                lock (progressLock)
                 {
                     UpdateIteration();
                     RunningJob.PercentComplete = PercentComplete;
@@ -866,7 +871,10 @@ namespace NetworkManagement.Terminal
                 {
                     // Only neighbours whose remote IP is not yet known can become new devices or
                     // raise a duplicate-hostname warning.
-                    if (!knownIPaddresses.Any(x => x == neighbor.neiRemoteIP))
+                    bool known;
+                    lock (knownIPaddresses)
+                        known = knownIPaddresses.Any(x => x == neighbor.neiRemoteIP);
+                    if (!known)
                     {
                         // This takes the hostname up to the first dot, so "sw1.lab.local" matches
                         // a known device named "sw1".
@@ -1174,7 +1182,7 @@ namespace NetworkManagement.Terminal
             // Detach all the generated devices command collections
             foreach (JobCommand command in runningJob.JobCommands)
             {
-                foreach (DeviceCommandCollection dcc in command.DeviceCommandCollections)
+                foreach (DeviceCommandCollection dcc in command.DeviceCommandCollections.ToList())
                 {
                     dbContainer.Detach(dcc);
                 }
