@@ -21,7 +21,8 @@ namespace NetworkManagement.Terminal
 
             this.CurrentDevice = device;
 
-            //connect sets this up based on availability.
+            //connect sets this up based on availability, after closing any earlier connection.
+            Disconnect();
             underlyingTerminalConnection = null;
 
             // Telnet goes first only when it was the last protocol that worked; any other stored

@@ -72,7 +72,7 @@ namespace NetworkManagement.Terminal
 
             if (!string.IsNullOrEmpty(command))
             {
-                output.AppendLine(Regex.Match(this.commandset, command + @"([\s\S]+?)([\r\n]\s*\S+#|\z)", RegexOptions.IgnoreCase).Value);
+                output.AppendLine(Regex.Match(this.commandset, Regex.Escape(command) + @"([\s\S]+?)([\r\n]\s*\S+#|\z)", RegexOptions.IgnoreCase).Value);
             }
 
             output.AppendFormat("{0}#", Regex.Match(this.currentdevice.dvcHostname, @"[^\.]+").Value);

@@ -65,10 +65,11 @@ namespace NetworkManagement.Terminal
         /// disconnet from the device...
         /// </summary>
         public override void Disconnect() {
-            // Skips a socket that was never created or is already closed. Shutdown comes before
-            // Close so both directions are ended in order.
-            if (socketConnection != null && socketConnection.Connected) {
-                socketConnection.Shutdown(SocketShutdown.Both);
+            // Skips a socket that was never created. Shutdown, for a connected socket, comes before
+            // Close so both directions are ended in order; Close also frees one that never connected.
+            if (socketConnection != null) {
+                if (socketConnection.Connected)
+                    socketConnection.Shutdown(SocketShutdown.Both);
                 socketConnection.Close();
             }
         }
@@ -79,7 +80,7 @@ namespace NetworkManagement.Terminal
         /// <returns></returns>
         public override string Send(string command) {
             if (!String.IsNullOrEmpty(command)) {
-                command = command.TrimEnd(new char[] { '\u0013', '\u0010', '\u0249' });
+                command = command.TrimEnd(new char[] { '\u000D', '\u000A', '\u00F9' });
                 // Telnet ends each line with CR LF.
                 command += "\r\n";
                 byte[] commandByteArray = Encoding.ASCII.GetBytes(command.Replace("\0xFF", "\0xFF\0xFF"));
@@ -114,7 +115,7 @@ namespace NetworkManagement.Terminal
                             case -1:
                                 break;
                             case (int)Verbs.IAC:
-                                newOutputReceived.Append(verb);
+                                newOutputReceived.Append((char)verb);
                                 break;
                             case (int)Verbs.WILL:
                             case (int)Verbs.WONT:
