@@ -120,6 +120,33 @@ namespace Ghost.Tests.NetworkManagement
         }
 
         [Fact]
+        public void TFTPServer_KeepsTransfersWholeAfterLostPackets()
+        {
+            // Block 100 is sent again after the server wrote its first 100 blocks, as when its ack is lost.
+            var config = new byte[150 * 512 + 10];
+            new Random(3).NextBytes(config);
+            Send(2, "switch.cfg", "octet");
+            Receive(4, 0);
+            for (ushort block = 1; block <= 151; block++)
+            {
+                Send(3, block, config, (block - 1) * 512, Math.Min(512, config.Length - (block - 1) * 512));
+                Receive(4, block);
+                if (block == 100)
+                {
+                    Send(3, block, config, (block - 1) * 512, 512);
+                    Receive(4, block);
+                }
+            }
+            Assert.True(config.SequenceEqual(File.ReadAllBytes(Path.Combine(root, "switch.cfg"))));
+
+            // The client drops a read after its first block, then asks for another file.
+            File.WriteAllBytes(Path.Combine(root, "old.bin"), new byte[2000]);
+            Send(1, "old.bin", "octet");
+            Receive(3, 1);
+            Assert.True(config.SequenceEqual(Get("switch.cfg")));
+        }
+
+        [Fact]
         public void TFTPServer_AnswersBadRequestsWithErrors()
         {
             Send(3, 1, new byte[0], 0, 0);

@@ -275,7 +275,7 @@ namespace NetworkManagement.Services
             System.Text.Encoding enc = System.Text.Encoding.ASCII;
             char[] nulls = "\0".ToCharArray();
             int errcode = (Int16)(data[2] * 256 + data[3]);
-            string[] splittest = enc.GetString(data, 2, data.Length - 2).Split(nulls, 3);
+            string[] splittest = enc.GetString(data, 4, data.Length - 4).Split(nulls, 3);
             string msg = splittest[0];
 
             // handle closing a client session
@@ -358,14 +358,19 @@ namespace NetworkManagement.Services
                 // attempt to create a new session
                 string ipaddress = endpoint.Address.ToString();
                 TFTPSession session = null;
-                if (this.sessions.ContainsKey(ipaddress) == true)
+                if (this.sessions.ContainsKey(ipaddress) == true && this.sessions[ipaddress].IsReadOf(filename))
                 {
                     this.Log("DoReadRequest", "Duplicate read request, attempting to resend first packet", LogLevel.DEBUG);
                     session = this.sessions[ipaddress];
                 }
                 else
                 {
-                    // session doesnt exist, create a new one
+                    // session doesnt exist or is left from another transfer, create a new one
+                    if (this.sessions.ContainsKey(ipaddress) == true)
+                    {
+                        this.sessions[ipaddress].Close();
+                        this.sessions.Remove(ipaddress);
+                    }
                     session = new TFTPSession(endpoint, filename, TFTPOpcodes.TFTP_RRQ,mode);
                     this.sessions.Add(ipaddress, session);
                 }

@@ -127,14 +127,11 @@ namespace NetworkManagement.Services
 
             ushort blocknumber = (ushort)((data[2] * 256) + (data[3]));
 
-            // check for an out or sequence block
-            if (this.buffer.Count > 0)
+            // check for an out or sequence block, one already written to the file
+            if (blocknumber < this.currentblock)
             {
-                if (blocknumber < this.buffer.First().Key && data.Length > (4 + TFTPSession.READ_BLOCK_SIZE - 1))
-                {
-                    // out of sequence block
-                    return false;
-                }
+                // out of sequence block
+                return false;
             }
 
             // now store the block incase we havent recieved the last 
@@ -201,6 +198,14 @@ namespace NetworkManagement.Services
             {
                 throw new Exception("Failed to write buffer to file: " + err.Message, err);
             }
+        }
+
+        /// <summary>
+        /// True if this is a read session of the given file.
+        /// </summary>
+        public bool IsReadOf(string filename)
+        {
+            return this.opcode == TFTPOpcodes.TFTP_RRQ && this.filename == filename;
         }
 
         public bool EndOfFile
