@@ -57,6 +57,28 @@ namespace Lextm.SharpSnmpLib.Security
         }
     }
 
+    /// <summary>No privacy: the scoped PDU goes in clear, authenticated by the provider given.</summary>
+    public sealed class DefaultPrivacyProvider : IPrivacyProvider
+    {
+        public DefaultPrivacyProvider(IAuthenticationProvider auth)
+        {
+            AuthenticationProvider = auth;
+        }
+
+        public IAuthenticationProvider AuthenticationProvider { get; private set; }
+
+        public byte[] Encrypt(byte[] scopedPdu, byte[] engineId, int boots, int time, out byte[] privacyParameters)
+        {
+            privacyParameters = null;
+            return null;
+        }
+
+        public byte[] Decrypt(byte[] data, byte[] engineId, int boots, int time, byte[] privacyParameters)
+        {
+            return data;
+        }
+    }
+
     /// <summary>HMAC-96 authentication with the hash the subclass names (RFC 3414 6 and 7).</summary>
     public abstract class HmacAuthenticationProvider : IAuthenticationProvider
     {

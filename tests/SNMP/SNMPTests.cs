@@ -77,6 +77,16 @@ namespace Ghost.Tests.SNMP
         }
 
         [Fact]
+        public void SNMPGetAndWalk_V3_AuthNoPrivSendsNoPrivacy()
+        {
+            // no encryption chosen, and a privacy phrase left over from an authPriv setting
+            var get = V3("md5user", "AUTHNOPRIV", "MD5", "md5authpass", null, null);
+            Assert.Equal("(1.3.6.1.2.1.1.5.0)\n[snmpd-test]\n", new SNMPAgent().SNMPGet(device, get, SysName));
+            var walk = V3("shauser", "authNoPriv", "SHA", "shaauthpass", "AES", "aesprivpass");
+            Assert.Contains(new SNMPAgent().SNMPWalk(device, walk, NeighbourTable), v => v.Data.ToString() == "switch-a");
+        }
+
+        [Fact]
         public void SNMPWalk_V2c_StaysInsideTheSubtree()
         {
             var vars = new SNMPAgent().SNMPWalk(device, V2("public"), "1.3.6.1.2.1.1");

@@ -108,8 +108,10 @@ namespace NetworkManagement.SNMP
                                                        ? GetAuthenticationProviderByName(credential.crdHashType, credential.crdPassword)
                                                        : DefaultAuthenticationProvider.Instance; // no authentication
 
-                    // privacy: 3DES, AES
-                    IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
+                    // privacy: 3DES, AES, none
+                    IPrivacyProvider priv2 = ((int)priv & (int)Levels.Privacy) == (int)Levels.Privacy
+                                                       ? GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase)
+                                                       : new DefaultPrivacyProvider(auth); // no privacy
 
                     // discovery request must be sent to get the engine id
                     Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetBulkRequestPdu);
@@ -377,8 +379,10 @@ namespace NetworkManagement.SNMP
                                                        ? GetAuthenticationProviderByName(credential.crdHashType, credential.crdPassword)
                                                        : DefaultAuthenticationProvider.Instance; // no authentication
 
-                    // privacy: 3DES, AES
-                    IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
+                    // privacy: 3DES, AES, none
+                    IPrivacyProvider priv2 = ((int)priv & (int)Levels.Privacy) == (int)Levels.Privacy
+                                                       ? GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase)
+                                                       : new DefaultPrivacyProvider(auth); // no privacy
 
                     // discovery request must be sent to get the engine id
                     Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetRequestPdu);
@@ -465,8 +469,8 @@ namespace NetworkManagement.SNMP
         /// <returns></returns>
         private IPrivacyProvider GetPrivacyProviderByName(IAuthenticationProvider auth, string privacy, string phrase)
         {
-            // Used for every v3 level including noAuthNoPriv, so the encryption field must always
-            // name 3DES or AES or the request throws.
+            // Used for the authPriv level only, where the encryption field must name 3DES or AES or
+            // the request throws.
             if (privacy.ToUpperInvariant() == "3DES")
             {
                 // The phrase is turned into a key through the authentication provider, so the auth
