@@ -171,8 +171,8 @@ namespace NetworkManagement.SNMP
                     if (result.Data.TypeCode == SnmpType.OctetString)
                     {
                         byte[] bytesin = result.Data.ToBytes();
-                        // A 6-byte octet string prints only its last four bytes as a dotted quad;
-                        // bytes 0 and 1 are skipped.
+                        // ToBytes gives the tag and length bytes first, so six bytes are a 4-byte
+                        // string, an IPv4 address, printed as a dotted quad.
                         if (bytesin.Length == 6)
                         {
                             // Replace strips the walked prefix wherever it occurs in the OID,
@@ -432,6 +432,10 @@ namespace NetworkManagement.SNMP
 
                         // send it
                         reply = m.GetResponse(Timeout, e);
+                        if (reply is ReportMessage || reply.Pdu().ErrorStatus.ToInt32() != 0)
+                        {
+                            throw ErrorException.Create("error in response", e.Address, reply);
+                        }
                     }
                     else
                     {
