@@ -126,6 +126,16 @@ namespace Ghost.Tests.Model
                     Run(model, new Dictionary<Device, string[]> { { r1, new[] { ShowVersion1, Interfaces1 } }, { sw2, new[] { ShowVersion2, Interfaces2 } } });
                     Assert.Equal(first.Where(x => !x.Contains("Loopback0")), Rows(model, interfaces));
                     Assert.Equal(2, Convert.ToInt32(model.ExecuteQuery("SELECT COUNT(*) FROM IPAddresses").Rows[0][0]));
+
+                    // A peDevices row is written when its parent table has no row in the run.
+                    model.ExecuteCommand("CREATE TABLE peDevices (pedID uniqueidentifier PRIMARY KEY, pedInterfaceID uniqueidentifier REFERENCES Interfaces (intID), pedName nvarchar(50))");
+                    SQLCECachedParser parser = new SQLCECachedParser(model);
+                    parser.NextDevice(r1);
+                    JobParsing name = Rule("peDevices", "pedName", @"(\S+) uptime"), primer = new JobParsing { PassValue = ShowVersion1 };
+                    name.Initialize(parser);
+                    name.Parse(primer, false);
+                    parser.Finalize();
+                    Assert.Equal(new[] { "r1" }, Rows(model, "SELECT pedName FROM peDevices"));
                 }
             }
             finally

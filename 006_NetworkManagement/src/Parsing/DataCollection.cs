@@ -194,7 +194,7 @@ namespace NetworkManagement.Parsing
                     if(tablename == "Devices")
                         Console.WriteLine("{0}: pk {1}", tablename, pk.Value);
                     else if (tablename == "peDevices")
-                        Console.WriteLine("{0}: pk {1} fk {2}", tablename, pk.Value, row.First(x => x.Column.IsForeignKey).Value);
+                        Console.WriteLine("{0}: pk {1} fk {2}", tablename, pk.Value, row.Where(x => x.Column.IsForeignKey).Select(x => x.Value).FirstOrDefault());
 
                     //  Keep track of the jobrows primary keys so we can delete any old rows
                     jobPrimaryKeys.Add(pk.Value);
