@@ -149,6 +149,11 @@ namespace Ghost.Tests.NetworkManagement
                 Math.Abs(s.Y - 200) < 1e-6 ? 1200 + 700 - s.X : double.NaN;
             for (int i = 0; i < shapes.Count; i++)
                 Assert.Equal(i * 1600 / 6d, walk(shapes[i]), 6);
+
+            // a long thin rectangle: the third step turns two corners
+            var thin = Devices(3);
+            new RectangularPlacement().Place(thin, new Point(500, 400), new Size(1000, 800), Args("-width", "80%", "-height", "2%"));
+            Assert.Equal(new[] { new Point(100, 392), new Point(628, 408), new Point(644, 392) }, thin.Select(s => new Point(s.X, s.Y)));
         }
 
         [Fact]

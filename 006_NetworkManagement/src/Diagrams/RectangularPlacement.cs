@@ -92,44 +92,45 @@ namespace NetworkManagement.Diagrams
                 shape.X = x;
                 shape.Y = y;
                 shape.ReferencePoint = patterncenter;
+                startPoint = increment;
                 switch (edge)
                 {
                     case 0:
-                        y = y + increment;
+                        y = y + startPoint;
                         if (y > patterncenter.Y + height / 2)
                         {
                             edge++;
-                            // Any overshoot past a corner carries onto the next side, so spacing
-                            // stays equal around the bend.
+                            // Any overshoot past a corner carries onto the next side, and past
+                            // its corner too, so spacing stays equal around the bend.
                             startPoint = y - (patterncenter.Y + height / 2);
-                            x = x + startPoint;
                             y = patterncenter.Y + height / 2;
+                            goto case 1;
                         }
                         break;
                     case 1:
-                        x = x + increment;
+                        x = x + startPoint;
                         if (x > patterncenter.X + width / 2)
                         {
                             edge++;
                             startPoint = x - (patterncenter.X + width / 2);
-                            y = y - startPoint;
                             x = patterncenter.X + width / 2;
+                            goto case 2;
                         }
                         break;
                     case 2:
-                        y = y - increment;
+                        y = y - startPoint;
                         if (y < patterncenter.Y - height / 2)
                         {
                             edge++;
                             startPoint = (patterncenter.Y - height / 2) - y;
-                            x = x - startPoint;
                             y = patterncenter.Y - height / 2;
+                            goto case 3;
                         }
                         break;
                     case 3:
                         // The last side has no corner check. It relies on the step count not
                         // running past the start.
-                        x = x - increment;
+                        x = x - startPoint;
                         break;
                 }
 
