@@ -363,14 +363,14 @@ namespace NetworkManagement
 
         /// <summary>
         /// Shows "&lt;type name&gt; - &lt;username&gt;". If there is no username, it shows the
-        /// first three characters of the password followed by five asterisks. For example, password
-        /// "secret" gives "sec*****", and password "ab" gives "ab*****". CredentialType must be
-        /// loaded, and either crdUsername or crdPassword must be non-null, or this throws
-        /// NullReferenceException.
+        /// first characters of the password, at most three and at most half of it, followed by five
+        /// asterisks. For example, password "secret" gives "sec*****", and password "ab" gives
+        /// "a*****". CredentialType must be loaded, and either crdUsername or crdPassword must be
+        /// non-null, or this throws NullReferenceException.
         /// </summary>
         public override string ToString()
         {
-            return string.Format("{0} - {1}", CredentialType.crtName, !string.IsNullOrEmpty(crdUsername) ? crdUsername : crdPassword.Substring(0, Math.Min(crdPassword.Length, 3)) + "*****");
+            return string.Format("{0} - {1}", CredentialType.crtName, !string.IsNullOrEmpty(crdUsername) ? crdUsername : crdPassword.Substring(0, Math.Min(crdPassword.Length / 2, 3)) + "*****");
         }
 
         /// <summary>

@@ -84,6 +84,17 @@ namespace Ghost.Tests.NetworkManagement
             Assert.Equal("The credential type is not recognised.", Assert.Throws<Exception>(() => CredentialType.GetCredentialTypeEnumByID(Guid.NewGuid())).Message);
         }
 
+        [Fact]
+        public void Credential_WithoutUsernameShowsAtMostHalfItsPassword()
+        {
+            var credential = Credential.CreateCredential(Guid.NewGuid(), CredentialType.GetCredentialTypeID(CredentialUse.SNMP2), Guid.Empty, false);
+            credential.CredentialType = CredentialType.CreateCredentialType(credential.crdTypeID, "SNMP2", 0);
+            credential.crdPassword = "public";
+            Assert.Equal("SNMP2 - pub*****", credential.ToString());
+            credential.crdPassword = "abc";
+            Assert.Equal("SNMP2 - a*****", credential.ToString());
+        }
+
         private static EnclaveFilter AddFilter(Enclave network, int order, bool include, string start, string end)
         {
             var filter = EnclaveFilter.CreateEnclaveFilter(Guid.NewGuid(), include, network.encID, order);
