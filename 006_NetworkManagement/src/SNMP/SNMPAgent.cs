@@ -108,8 +108,10 @@ namespace NetworkManagement.SNMP
                                                        ? GetAuthenticationProviderByName(credential.crdHashType, credential.crdPassword)
                                                        : DefaultAuthenticationProvider.Instance; // no authentication
 
-                    // privacy: 3DES, AES
-                    IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
+                    // privacy: 3DES, AES, none
+                    IPrivacyProvider priv2 = ((int)priv & (int)Levels.Privacy) == (int)Levels.Privacy
+                                                       ? GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase)
+                                                       : new DefaultPrivacyProvider(auth); // no privacy
 
                     // discovery request must be sent to get the engine id
                     Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetBulkRequestPdu);
@@ -169,8 +171,8 @@ namespace NetworkManagement.SNMP
                     if (result.Data.TypeCode == SnmpType.OctetString)
                     {
                         byte[] bytesin = result.Data.ToBytes();
-                        // A 6-byte octet string prints only its last four bytes as a dotted quad;
-                        // bytes 0 and 1 are skipped.
+                        // ToBytes gives the tag and length bytes first, so six bytes are a 4-byte
+                        // string, an IPv4 address, printed as a dotted quad.
                         if (bytesin.Length == 6)
                         {
                             // Replace strips the walked prefix wherever it occurs in the OID,
@@ -377,8 +379,10 @@ namespace NetworkManagement.SNMP
                                                        ? GetAuthenticationProviderByName(credential.crdHashType, credential.crdPassword)
                                                        : DefaultAuthenticationProvider.Instance; // no authentication
 
-                    // privacy: 3DES, AES
-                    IPrivacyProvider priv2 = GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase);
+                    // privacy: 3DES, AES, none
+                    IPrivacyProvider priv2 = ((int)priv & (int)Levels.Privacy) == (int)Levels.Privacy
+                                                       ? GetPrivacyProviderByName(auth, credential.crdEncryption, credential.crdPrivPhrase)
+                                                       : new DefaultPrivacyProvider(auth); // no privacy
 
                     // discovery request must be sent to get the engine id
                     Lextm.SharpSnmpLib.Messaging.Discovery discovery = Messenger.GetNextDiscovery(SnmpType.GetRequestPdu);
@@ -428,6 +432,10 @@ namespace NetworkManagement.SNMP
 
                         // send it
                         reply = m.GetResponse(Timeout, e);
+                        if (reply is ReportMessage || reply.Pdu().ErrorStatus.ToInt32() != 0)
+                        {
+                            throw ErrorException.Create("error in response", e.Address, reply);
+                        }
                     }
                     else
                     {
@@ -465,8 +473,8 @@ namespace NetworkManagement.SNMP
         /// <returns></returns>
         private IPrivacyProvider GetPrivacyProviderByName(IAuthenticationProvider auth, string privacy, string phrase)
         {
-            // Used for every v3 level including noAuthNoPriv, so the encryption field must always
-            // name 3DES or AES or the request throws.
+            // Used for the authPriv level only, where the encryption field must name 3DES or AES or
+            // the request throws.
             if (privacy.ToUpperInvariant() == "3DES")
             {
                 // The phrase is turned into a key through the authentication provider, so the auth
